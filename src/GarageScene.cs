@@ -138,8 +138,8 @@ public class GarageScene : MonoBehaviour, MsgMediator
 
         init();
 
-        RiseSdkListener.OnPaymentEvent -= this.onPaymentResult;
-        RiseSdkListener.OnPaymentEvent += this.onPaymentResult;
+        RiseSdkListener.OnPaymentEvent -= onPaymentResult;
+        RiseSdkListener.OnPaymentEvent += onPaymentResult;
 
         RiseSdk.Instance.CloseBanner();
     }

@@ -46,7 +46,7 @@ public class TipManager : MonoBehaviour
     /// obj must match the mode: a string for Normal and PayPush, a boxed int car index for GetCar,
     /// ignored for RatePush. A wrong type throws an InvalidCastException.
     /// </summary>
-    public static void showTip(TipMode type, object obj)
+    public static void showTip(TipMode type, object obj = null)
     {
         if (instance == null)
         {

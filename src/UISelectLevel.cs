@@ -16,6 +16,7 @@ public class UISelectLevel : BaseUI
 	private void Start()
 	{
 		initItems();
+		fixItemsPos();
 		// Stays disabled after setting up the slots, so the behaviour runs no per-frame work.
 		enabled = false;
 	}

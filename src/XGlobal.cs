@@ -518,7 +518,7 @@ public class XGlobal : MonoBehaviour
     /// <summary>
     /// 事件统计：比赛获胜+1，比赛获得星星数量+x，比赛中撞烂一辆AI车+1，比赛中分享一次+1
     /// </summary>
-    public void updateTask(XGameConfigs.MissionType type, int addNum)
+    public void updateTask(XGameConfigs.MissionType type, int addNum = 1)
     {
         // Only the ONE_DAY_TASK_NUM chosen slots are checked. A type that is not among today's
         // tasks records nothing.
@@ -541,7 +541,7 @@ public class XGlobal : MonoBehaviour
         }
     }
 
-    public void updateAchieve(XGameConfigs.MissionType type, int addNum)
+    public void updateAchieve(XGameConfigs.MissionType type, int addNum = 1)
     {
         for (int i = 0, len = XGameConfigs.instance.achievements.Length; i < len; i++)
         {
@@ -751,6 +751,7 @@ public class XGlobal : MonoBehaviour
 
     public static void getCDKeyReward(string key)
     {
+        RedeemServer.Redeem(key, cdKeyResult);
     }
 
     static void cdKeyResult(bool state)

@@ -1,0 +1,18 @@
+// The console host: starts the game, prints the screen, then runs one command a line from standard input
+// (see Host.cs for the commands) and prints the screen after each.
+using System;
+
+public static class Program
+{
+    public static void Main()
+    {
+        Host.Start();
+        Console.WriteLine(Host.Screen());
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            Console.WriteLine("> " + line);
+            Console.WriteLine(Host.Command(line));
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+/// <summary>
+/// Fetches images by URL and keeps a copy under persistentDataPath, so a URL is downloaded only
+/// once. Made on first use and kept across scene loads.
+/// </summary>
+public class AsyncImageDownload : MonoBehaviour
+{
+    private static AsyncImageDownload instance;
+
+    public static AsyncImageDownload Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                GameObject go = new GameObject("AsyncImageDownload");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<AsyncImageDownload>();
+            }
+            return instance;
+        }
+    }
+
+    /// <summary>
+    /// Answers callback (may be null) with the cached file's path and a texture of width x height,
+    /// or with (null, null) for an empty URL or a failed download. A cached copy answers at once.
+    /// </summary>
+    public void downloadImage(string url, Action<string, Texture> callback, int width, int height)
+    {
+        if (string.IsNullOrEmpty(url))
+        {
+            if (callback != null)
+            {
+                callback(null, null);
+            }
+            return;
+        }
+
+        string path = cachePath(url);
+        Texture2D texture = new Texture2D(width, height);
+        if (File.Exists(path) && texture.LoadImage(File.ReadAllBytes(path)))
+        {
+            if (callback != null)
+            {
+                callback(path, texture);
+            }
+            return;
+        }
+        StartCoroutine(download(url, path, callback, texture));
+    }
+
+    private IEnumerator download(string url, string path, Action<string, Texture> callback, Texture2D texture)
+    {
+        WWW www = new WWW(url);
+        yield return www;
+
+        // Only bytes that make an image are kept, so an error page is never cached.
+        if (string.IsNullOrEmpty(www.error) && texture.LoadImage(www.bytes))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, www.bytes);
+        }
+        else
+        {
+            path = null;
+            texture = null;
+        }
+
+        if (callback != null)
+        {
+            callback(path, texture);
+        }
+    }
+
+    /// <summary>The cache file for a URL: its MD5 in hex, under persistentDataPath/ImageCache.</summary>
+    private static string cachePath(string url)
+    {
+        byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(url));
+        return Path.Combine(Path.Combine(Application.persistentDataPath, "ImageCache"), BitConverter.ToString(hash).Replace("-", ""));
+    }
+}

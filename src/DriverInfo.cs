@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+/// <summary>
+/// Driver profile
+/// </summary>
+public class DriverInfo : BasePopupUI
+{
+}

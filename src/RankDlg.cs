@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+/// <summary>
+/// Ranking
+/// </summary>
+public class RankDlg : BasePopupUI
+{
+}
