@@ -24,6 +24,19 @@ public abstract class GameTest : IDisposable
         Assert.Empty(errors);
     }
 
+    /// <summary>
+    /// From the main menu of a first start to the car list: the extra data arrives, the forced guide is
+    /// marked done and the daily reward claimed, then Start is tapped.
+    /// </summary>
+    protected static void EnterGarage()
+    {
+        Wait(9);
+        LocalDB.updateForceGuide(false);
+        LocalDB.updateLoginReward(false);
+        Do("Canvas/MainMenu onStart");
+        Wait(1);
+    }
+
     protected static string Do(string command)
     {
         return Host.Command(command);
