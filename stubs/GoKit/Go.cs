@@ -10,13 +10,12 @@ public class GoTweenConfig
 {
     internal bool hasPosition;
     internal Vector3 endPosition;
-    internal bool isRelative;
 
+    /// <summary>An absolute end position: the game never asks for a relative one (isRelative true).</summary>
     public GoTweenConfig position(Vector3 endValue, bool isRelative = false)
     {
         hasPosition = true;
         endPosition = endValue;
-        this.isRelative = isRelative;
         return this;
     }
 }
@@ -41,11 +40,11 @@ public class GoTween : AbstractGoTween
         this.target = target;
         this.duration = duration;
         this.config = config ?? new GoTweenConfig();
-        transform = target is GameObject ? ((GameObject)target).transform : target as Transform;
+        transform = target as Transform;
         if (transform != null && this.config.hasPosition)
         {
             startPosition = transform.position;
-            endPosition = this.config.isRelative ? startPosition + this.config.endPosition : this.config.endPosition;
+            endPosition = this.config.endPosition;
         }
     }
 

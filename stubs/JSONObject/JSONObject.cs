@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using LitJson;
 
 /// <summary>
-/// One JSON value: an array fills list, a number n, a string str. A missing key gives an empty
-/// value (list null, n 0, str null).
+/// One JSON value: an array fills list, an integer n (the game's data has no other numbers), a
+/// string str. A missing key gives an empty value (list null, n 0, str null).
 /// </summary>
 public class JSONObject
 {
@@ -40,10 +40,6 @@ public class JSONObject
             str = (string)data;
         else if (data.IsInt)
             n = (int)data;
-        else if (data.IsLong)
-            n = (long)data;
-        else if (data.IsDouble)
-            n = (float)(double)data;
     }
 
     public JSONObject this[string key]

@@ -27,35 +27,28 @@ namespace UnityEngine
     {
         public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source)
         {
             shader = source.shader;
             color = source.color;
-            mainTexture = source.mainTexture;
             name = source.name;
         }
     }
 
     public class Texture : Object
     {
-        internal int m_Width, m_Height;
-        public virtual int width { get => m_Width; set => m_Width = value; }
-        public virtual int height { get => m_Height; set => m_Height = value; }
+        internal int m_Width;
+        public virtual int width { get => m_Width; }
     }
-
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        public Texture2D(int width, int height) { m_Width = width; }
 
         // True for PNG or JPEG bytes; the size given to the constructor is kept.
         public bool LoadImage(byte[] data) => IsPng(data) || IsJpeg(data);
-        public void Apply() { }
 
         static bool IsPng(byte[] d) => d != null && d.Length >= 24 && d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G';
         static bool IsJpeg(byte[] d) => d != null && d.Length >= 3 && d[0] == 0xFF && d[1] == 0xD8 && d[2] == 0xFF;
@@ -68,22 +61,14 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class TextAsset : Object
     {
         byte[] m_Bytes;
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
-        public byte[] bytes => m_Bytes;
         public string text => DecodeUtf8(m_Bytes);
 
         internal static string DecodeUtf8(byte[] b) =>
@@ -93,12 +78,11 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     public sealed class AssetBundle : Object
@@ -110,14 +94,13 @@ namespace UnityEngine
 
     // Fetches in the background; a coroutine can `yield return www` (it waits while !isDone).
     // file:// URLs are read from disk.
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static HttpClient s_Client;
         Task<byte[]> m_Task;
 
         public WWW(string url)
         {
-            this.url = url;
             m_Task = Task.Run(() => Fetch(url));
         }
 
@@ -130,15 +113,10 @@ namespace UnityEngine
             return await response.Content.ReadAsByteArrayAsync();
         }
 
-        public string url { get; }
         public bool isDone => m_Task.IsCompleted;
         public override bool keepWaiting => !isDone;
-        public float progress => isDone ? 1f : 0f;
         public string error => !isDone || !m_Task.IsFaulted ? null
             : m_Task.Exception.InnerException?.Message ?? "error";
         public byte[] bytes => isDone && !m_Task.IsFaulted ? m_Task.Result : new byte[0];
-        public string text => TextAsset.DecodeUtf8(bytes);
-        public Texture2D texture => Texture2D.FromBytes(bytes);
-        public void Dispose() { }
     }
 }

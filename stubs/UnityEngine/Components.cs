@@ -8,12 +8,9 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_Material;
         bool m_Instanced;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Material sharedMaterial { get => m_Material; set { m_Material = value; m_Instanced = false; } }
         // The first read makes this renderer's own copy of the shared material, as in Unity.
         public Material material
         {
@@ -27,7 +24,6 @@ namespace UnityEngine
                 }
                 return m_Material;
             }
-            set { m_Material = value; m_Instanced = true; }
         }
     }
 
@@ -42,83 +38,43 @@ namespace UnityEngine
             get => m_Positions.Count;
             set { while (m_Positions.Count < value) m_Positions.Add(Vector3.zero); if (m_Positions.Count > value) m_Positions.RemoveRange(value, m_Positions.Count - value); }
         }
-        public void SetVertexCount(int count) => positionCount = count;
         public void SetPosition(int index, Vector3 position)
         {
             if (index >= m_Positions.Count) positionCount = index + 1;
             m_Positions[index] = position;
         }
-        public Vector3 GetPosition(int index) => m_Positions[index];
     }
 
-    // Parameters are stored; Play remembers the state asked for in lastPlayedState (stand-in extra).
+    // Integer parameters are stored; Play changes nothing.
     public sealed class Animator : Behaviour
     {
         Dictionary<string, object> m_Params = new Dictionary<string, object>();
 
-        public float speed { get; set; } = 1f;
-        public string lastPlayedState { get; private set; }
-
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int h = (int)2166136261;
-                foreach (char c in name) h = (h ^ c) * 16777619;
-                return h;
-            }
-        }
         public void SetInteger(string name, int value) => m_Params[name] = value;
         public int GetInteger(string name) => m_Params.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => m_Params[name] = value;
-        public float GetFloat(string name) => m_Params.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetBool(string name, bool value) => m_Params[name] = value;
-        public bool GetBool(string name) => m_Params.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetTrigger(string name) => m_Params[name] = true;
-        public void ResetTrigger(string name) => m_Params[name] = false;
-        public void Play(string stateName) => lastPlayedState = stateName;
-        public void Play(string stateName, int layer) => Play(stateName);
-        public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
-        public void Play(int stateNameHash) => lastPlayedState = stateNameHash.ToString();
-        public void Play(int stateNameHash, int layer) => Play(stateNameHash);
-        public void Play(int stateNameHash, int layer, float normalizedTime) => Play(stateNameHash);
+        public void Play(string stateName) { }
+        public void Play(int stateNameHash) { }
     }
 
-    // Alive exactly while playing (Play ... Stop); it does not play on its own.
+    // Nothing starts it (it does not play on its own), so it is never alive.
     public sealed class ParticleSystem : Component
     {
-        bool m_Playing;
-        public bool isPlaying => m_Playing;
-        public bool isStopped => !m_Playing;
-        public void Play() => m_Playing = true;
-        public void Play(bool withChildren) => m_Playing = true;
-        public void Stop() => m_Playing = false;
-        public void Stop(bool withChildren) => m_Playing = false;
-        public bool IsAlive() => m_Playing;
-        public bool IsAlive(bool withChildren) => m_Playing;
+        public void Stop() { }
+        public bool IsAlive(bool withChildren) => false;
     }
 
-    public sealed class LensFlare : Behaviour
-    {
-        public float brightness = 1f;
-        public Color color = Color.white;
-    }
+    public sealed class LensFlare : Behaviour { }
 
-    public sealed class Projector : Behaviour
-    {
-        public Material material;
-    }
+    public sealed class Projector : Behaviour { }
 
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-
-    // isPlaying holds from Play until Stop, or until the clip's length has passed when not looping.
+    // isPlaying holds from Play until the clip's length has passed (for good when looping), and
+    // while a one-shot clip plays.
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop, mute;
         public bool playOnAwake = true;
-        public float volume = 1f, pitch = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f;
-        public AudioRolloffMode rolloffMode;
+        public float volume = 1f, spatialBlend, maxDistance = 500f;
         bool m_Playing;
         double m_Start, m_OneShotEnd = -1;
 
@@ -129,12 +85,6 @@ namespace UnityEngine
             m_Playing = true;
             m_Start = Time.s_Time;
         }
-        public void Stop()
-        {
-            m_Playing = false;
-            m_OneShotEnd = -1;
-        }
-        public void Pause() => m_Playing = false;
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -142,15 +92,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+        public float fieldOfView = 60f, orthographicSize = 5f;
         public bool orthographic;
 
         // The first enabled camera on an active object tagged "MainCamera".
@@ -181,24 +125,17 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger;
-    }
-
-    public class BoxCollider : Collider
-    {
-        public Vector3 center, size = Vector3.one;
     }
 
     public sealed class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity, centerOfMass;
-        public bool useGravity = true, isKinematic, freezeRotation;
-        public float mass = 1f, drag, angularDrag = 0.05f;
+        public Vector3 angularVelocity, centerOfMass;
+        public bool useGravity = true, freezeRotation;
 
         // One physics step: the world rotation turns by angularVelocity (radians per second).
         internal void Step(float dt)
         {
-            if (isKinematic || freezeRotation || angularVelocity.sqrMagnitude == 0f) return;
+            if (freezeRotation || angularVelocity.sqrMagnitude == 0f) return;
             float degrees = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
             transform.rotation = Quaternion.AngleAxis(degrees, angularVelocity) * transform.rotation;
         }

@@ -20,25 +20,18 @@ namespace UnityEngine
     {
         bool m_Done;
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         internal void Complete() => m_Done = true;
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal bool done;
         internal object wait;      // what the routine last yielded
         internal int waitFrame;    // Time.frameCount when it yielded
@@ -50,7 +43,7 @@ namespace UnityEngine
         static List<Coroutine> s_All = new List<Coroutine>();
 
         // Runs the body at once up to its first yield, as Unity does.
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (owner.destroyed || !owner.gameObject.activeInHierarchy)
@@ -58,7 +51,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, routine = routine };
             s_All.Add(co);
             owner.m_Coroutines.Add(co);
             Step(co);
@@ -84,13 +77,6 @@ namespace UnityEngine
                         return;
                     case Coroutine c:
                         if (c.done) continue;
-                        return;
-                    case CustomYieldInstruction _:
-                        return;
-                    case IEnumerator nested:
-                        var child = Start(co.owner, nested, null);
-                        co.wait = child;
-                        if (child == null || child.done) continue;
                         return;
                     default:
                         return;

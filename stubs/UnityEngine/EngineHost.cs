@@ -4,7 +4,6 @@
 // OnDestroy), Destroy at the end of the frame, key presses, and resetting all static state.
 // Exceptions thrown by scripts are logged to stderr and kept in Errors; the loop goes on.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -42,7 +41,6 @@ namespace UnityEngine
             foreach (var go in objects.ToArray())
                 if (!go.destroyed && go.transform.m_Parent is null && !go.dontDestroy) DestroyNow(go);
             Application.loadedLevelName = name;
-            Time.s_LevelLoad = Time.s_Time;
             s_Deferring++;
             try { build(); }
             finally { s_Deferring--; }
@@ -87,7 +85,7 @@ namespace UnityEngine
                 if (!b.destroyed && b.m_OnEnabled && !b.m_Started)
                 {
                     b.m_Started = true;
-                    if (Messages.Call(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
+                    Messages.Call(b, "Start");
                 }
             Each("FixedUpdate");
             foreach (var go in objects.ToArray())
@@ -116,7 +114,7 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => Input.s_Keys.Add(key);
 
-        // Sent to the behaviours (enabled or not) of active objects whose Awake has run.
+        /// <summary>The app gains or loses focus: OnApplicationFocus(focus) on every awake behaviour.</summary>
         public static void ApplicationFocus(bool focus)
         {
             foreach (var b in behaviours.ToArray())

@@ -9,17 +9,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal Transform m_Transform;
         internal List<Component> components = new List<Component>();
         internal bool m_Active = true, dontDestroy, m_Destroying;
         string m_Tag = "Untagged";
-        int m_Layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
         {
@@ -40,7 +36,6 @@ namespace UnityEngine
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && !destroyed && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy);
         public string tag { get => m_Tag; set => m_Tag = value; }
-        public int layer { get => m_Layer; set => m_Layer = value; }
         public bool CompareTag(string tag) => m_Tag == tag;
 
         public void SetActive(bool value)
@@ -91,16 +86,6 @@ namespace UnityEngine
                 if (!c.destroyed && c is T t) list.Add(t);
             foreach (var child in go.m_Transform.m_Children) Collect(child.gameObject, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; !(t is null); t = t.m_Parent)
-            {
-                if (!t.gameObject.activeInHierarchy) continue;
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -113,8 +98,7 @@ namespace UnityEngine
                 return m_Transform;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (c is MonoBehaviour b) EngineHost.Added(b);
@@ -144,16 +128,14 @@ namespace UnityEngine
             old.destroyed = true;
         }
 
-        public void SendMessage(string methodName) => Send(methodName, false, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => Send(methodName, true, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => Send(methodName, false, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Send(methodName, true, value, options);
+        public void SendMessage(string methodName) => Send(methodName, false, null);
+        public void SendMessage(string methodName, object value) => Send(methodName, true, value);
 
         // Calls the named method (public or not) on every MonoBehaviour of this object that has it
         // with no parameter or with one parameter that accepts the value. Unlike Unity, inactive
         // objects get it too: no script sends messages, only the host, whose commands may target
         // a hidden object.
-        void Send(string methodName, bool hasValue, object value, SendMessageOptions options)
+        void Send(string methodName, bool hasValue, object value)
         {
             bool found = false;
             foreach (var c in components.ToArray())
@@ -164,38 +146,15 @@ namespace UnityEngine
                 found = true;
                 Messages.Invoke(b, m, m.GetParameters().Length == 0 ? null : new[] { value });
             }
-            if (!found && options == SendMessageOptions.RequireReceiver)
+            if (!found)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        // "a/b/c" matches an active object named c whose parent is b and grandparent a; a leading
-        // "/" asks for a root.
-        public static GameObject Find(string name)
-        {
-            bool rooted = name.StartsWith("/");
-            string[] parts = name.TrimStart('/').Split('/');
-            foreach (var go in EngineHost.objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                Transform t = go.m_Transform;
-                bool ok = true;
-                for (int i = parts.Length - 1; i >= 0 && ok; i--)
-                {
-                    ok = !(t is null) && t.gameObject.name == parts[i];
-                    t = t?.m_Parent;
-                }
-                if (ok && (!rooted || t is null)) return go;
-            }
-            return null;
-        }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (var go in EngineHost.objects.ToArray())
                 if (!go.destroyed && go.activeInHierarchy && go.m_Tag == tag) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            EngineHost.objects.FindAll(go => !go.destroyed && go.activeInHierarchy && go.m_Tag == tag).ToArray();
     }
 }

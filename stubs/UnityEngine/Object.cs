@@ -17,7 +17,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public int GetInstanceID() => m_InstanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override int GetHashCode() => m_InstanceId;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
@@ -45,7 +44,6 @@ namespace UnityEngine
             if (!IsNull(obj)) EngineHost.QueueDestroy(obj, t);
         }
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineHost.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -65,32 +63,9 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var found = new List<T>();
-            foreach (var go in EngineHost.objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                if (go is T g) found.Add(g);
-                foreach (var c in go.components)
-                    if (!c.destroyed && c is T t) found.Add(t);
-            }
-            return found.ToArray();
-        }
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Cloner.Clone(original, null, false, position, rotation);
+        public static Object Instantiate(Object original) => Cloner.Clone(original);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation);
     }
 
     // Instantiate as Unity does it: the whole hierarchy is cloned; serialized fields (public or
@@ -100,7 +75,7 @@ namespace UnityEngine
     {
         static Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -116,16 +91,8 @@ namespace UnityEngine
                 if (pair.Key is Component from) CopyFields(from, pair.Value, map);
             Transform t = root.transform, st = src.transform;
             root.name = src.name + "(Clone)";
-            if (parent is null)
-            {
-                t.localPosition = pos ?? st.position;
-                t.localRotation = rot ?? st.rotation;
-            }
-            else
-            {
-                t.AttachRaw(parent);
-                if (worldStays) { t.position = st.position; t.rotation = st.rotation; }
-            }
+            t.localPosition = st.position;
+            t.localRotation = st.rotation;
             if (root.activeInHierarchy) EngineHost.Activate(root);
             return original is GameObject ? root : map[original];
         }
@@ -135,7 +102,6 @@ namespace UnityEngine
             var go = new GameObject(src.name, src.transform is RectTransform);
             go.m_Active = src.m_Active;
             go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             map[src.transform] = go.transform;
             foreach (var c in src.components)

@@ -7,25 +7,19 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_Time, s_Unscaled, s_LevelLoad;
+        internal static double s_Time;
         static int s_Frame;
         static float s_TimeScale = 1f;
 
         public static float time => (float)s_Time;
         public static float deltaTime => EngineHost.FrameTime * s_TimeScale;
-        public static float fixedDeltaTime { get; set; } = EngineHost.FrameTime;
-        public static float fixedTime => (float)s_Time;
-        public static float unscaledDeltaTime => EngineHost.FrameTime;
-        public static float unscaledTime => (float)s_Unscaled;
-        public static float realtimeSinceStartup => (float)s_Unscaled;
-        public static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoad);
+        public static float fixedDeltaTime => EngineHost.FrameTime;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value; }
         public static int frameCount => s_Frame;
 
@@ -33,11 +27,10 @@ namespace UnityEngine
         {
             s_Frame++;
             s_Time += 0.02 * s_TimeScale;
-            s_Unscaled += 0.02;
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { Android = 11 }
 
     public static class Application
     {
@@ -50,13 +43,10 @@ namespace UnityEngine
         public static string persistentDataPath => s_DataPath;
         public static string loadedLevelName { get; internal set; } = "";
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
-        public static bool isPlaying => true;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => EngineHost.OpenedUrls.Add(url);
-        public static void LoadLevel(string name) => EngineHost.LoadScene(name);
         public static AsyncOperation LoadLevelAsync(string name) => EngineHost.QueueLoad(name);
     }
 
@@ -65,13 +55,11 @@ namespace UnityEngine
         static int s_Width = 1280, s_Height = 720;
         public static int width => s_Width;
         public static int height => s_Height;
-        public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_Width = width;
             s_Height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -88,19 +76,13 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        LeftShift = 304, LeftControl = 306, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
+        Escape = 27
     }
 
     public static class Input
     {
         internal static HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
     }
 
     public static class Debug
@@ -108,14 +90,9 @@ namespace UnityEngine
         static bool s_Verbose = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_LOG"));
 
         public static void Log(object message) { if (s_Verbose) Console.Error.WriteLine(message ?? "Null"); }
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) { if (s_Verbose) Console.Error.WriteLine("Warning: " + message); }
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
     }
 
     // A Get of another type than the one stored returns the default, as in Unity.
@@ -160,7 +137,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) => Store.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Store.ContainsKey(key);
-        public static void DeleteKey(string key) => Store.Remove(key);
         public static void DeleteAll() => Store.Clear();
 
         public static void Save()
@@ -177,8 +153,8 @@ namespace UnityEngine
         }
     }
 
-    // Reads Path.Combine(AppContext.BaseDirectory, "Resources", path + ext): .json/.txt/.bytes give a
-    // TextAsset, .png/.jpg a Texture2D (or a Sprite over it when a Sprite is asked for).
+    // Reads Path.Combine(AppContext.BaseDirectory, "Resources", path + ext): .json gives a TextAsset,
+    // .png a Texture2D.
     public static class Resources
     {
         static Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
@@ -188,23 +164,10 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path), name = Path.GetFileName(path);
-            if (type.IsAssignableFrom(typeof(TextAsset)))
-                foreach (var ext in new[] { ".json", ".txt", ".bytes" })
-                    if (File.Exists(basePath + ext))
-                        return Cached(path + ext, () => new TextAsset(File.ReadAllBytes(basePath + ext)) { name = name });
-            if (type.IsAssignableFrom(typeof(Texture2D)) || type == typeof(Sprite))
-                foreach (var ext in new[] { ".png", ".jpg" })
-                    if (File.Exists(basePath + ext))
-                    {
-                        var tex = (Texture2D)Cached(path + ext, () => { var t = Texture2D.FromBytes(File.ReadAllBytes(basePath + ext)); t.name = name; return t; });
-                        if (type != typeof(Sprite)) return tex;
-                        return Cached(path + ext + ":sprite", () =>
-                        {
-                            var sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                            sprite.name = name;
-                            return sprite;
-                        });
-                    }
+            if (type.IsAssignableFrom(typeof(TextAsset)) && File.Exists(basePath + ".json"))
+                return Cached(path + ".json", () => new TextAsset(File.ReadAllBytes(basePath + ".json")) { name = name });
+            if (type.IsAssignableFrom(typeof(Texture2D)) && File.Exists(basePath + ".png"))
+                return Cached(path + ".png", () => { var t = Texture2D.FromBytes(File.ReadAllBytes(basePath + ".png")); t.name = name; return t; });
             return null;
         }
 
@@ -237,8 +200,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawIcon(Vector3 center, string name) { }
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 }

@@ -1,7 +1,7 @@
 // Part of the plain stand-in for the Unity engine (UnityEngine), used because Unity cannot run here.
-// UnityEngine.UI: graphics keep their state (nothing is drawn); Button, Toggle/ToggleGroup and
-// ScrollRect fire their events as Unity's do. A Graphic, ScrollRect or InputField gives its object a
-// RectTransform (see GameObject.cs).
+// UnityEngine.UI: graphics keep their state (nothing is drawn); Toggle/ToggleGroup fire their
+// events as Unity's do. A Graphic, ScrollRect or InputField gives its object a RectTransform (see
+// GameObject.cs).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 {
     public class VertexHelper
     {
-        public int currentVertCount => 0;
         public void Clear() { }
     }
 
@@ -21,7 +20,6 @@ namespace UnityEngine.UI
         static Material s_DefaultUI;
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
 
         // The one shared material of every Graphic without its own.
         public static Material defaultGraphicMaterial =>
@@ -29,40 +27,29 @@ namespace UnityEngine.UI
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => transform as RectTransform;
         protected bool useLegacyMeshGeneration { get; set; } = true;
         protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
-        public virtual void SetAllDirty() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
         [SerializeField] protected string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
-        public Type type;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 
     public class RawImage : MaskableGraphic
     {
         [SerializeField] Texture m_Texture;
         public Texture texture { get => m_Texture; set => m_Texture = value; }
-        public Rect uvRect = new Rect(0, 0, 1, 1);
     }
 
     public class Selectable : UIBehaviour
@@ -72,17 +59,7 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable() => m_Interactable;
     }
 
-    public class Button : Selectable, IPointerClickHandler
-    {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
-        }
-    }
+    public class Button : Selectable { }
 
     // Setting isOn fires onValueChanged when it changes. In a group, Unity's order: the group turns
     // the other toggles off first (their events fire), then this toggle's event fires; a group that
@@ -132,7 +109,7 @@ namespace UnityEngine.UI
         [SerializeField] bool m_AllowSwitchOff;
         List<Toggle> m_Toggles = new List<Toggle>();
 
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+        public bool allowSwitchOff { get => m_AllowSwitchOff; }
 
         public void NotifyToggleOn(Toggle toggle)
         {
@@ -146,13 +123,6 @@ namespace UnityEngine.UI
         public void UnregisterToggle(Toggle toggle) => m_Toggles.RemoveAll(t => ReferenceEquals(t, toggle));
         public bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
         public IEnumerable<Toggle> ActiveToggles() => m_Toggles.FindAll(t => t.isOn);
-        public void SetAllTogglesOff()
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray()) t.isOn = false;
-            m_AllowSwitchOff = old;
-        }
     }
 
     public class InputField : Selectable
@@ -161,33 +131,16 @@ namespace UnityEngine.UI
         public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 
-    // Positions are stored, not computed from the content; setting one fires onValueChanged.
+    // Nothing scrolls here, so onValueChanged never fires.
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         [SerializeField] RectTransform m_Content;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-        [SerializeField] Vector2 m_Normalized = new Vector2(0, 1);
-        public RectTransform viewport;
-        public bool horizontal = true, vertical = true;
-        public Vector2 velocity;
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Vector2 normalizedPosition
-        {
-            get => m_Normalized;
-            set
-            {
-                if (m_Normalized == value) return;
-                m_Normalized = value;
-                m_OnValueChanged.Invoke(value);
-            }
-        }
-        public float horizontalNormalizedPosition { get => m_Normalized.x; set => normalizedPosition = new Vector2(value, m_Normalized.y); }
-        public float verticalNormalizedPosition { get => m_Normalized.y; set => normalizedPosition = new Vector2(m_Normalized.x, value); }
-        public void StopMovement() => velocity = Vector2.zero;
+        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; }
     }
 
     public class GraphicRaycaster : UIBehaviour { }
