@@ -6,8 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>
-/// Fetches images by URL and keeps a copy under persistentDataPath, so a URL is downloaded only
-/// once. Made on first use and kept across scene loads.
+/// Downloads images by URL and keeps a copy under persistentDataPath.
 /// </summary>
 public class AsyncImageDownload : MonoBehaviour
 {
@@ -27,10 +26,6 @@ public class AsyncImageDownload : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Answers callback (may be null) with the cached file's path and a texture of width x height,
-    /// or with (null, null) for an empty URL or a failed download. A cached copy answers at once.
-    /// </summary>
     public void downloadImage(string url, Action<string, Texture> callback, int width, int height)
     {
         if (string.IsNullOrEmpty(url))
@@ -78,7 +73,6 @@ public class AsyncImageDownload : MonoBehaviour
         }
     }
 
-    /// <summary>The cache file for a URL: its MD5 in hex, under persistentDataPath/ImageCache.</summary>
     private static string cachePath(string url)
     {
         byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(url));

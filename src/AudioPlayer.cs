@@ -2,15 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The scene's sound and music player. Clips are found by name through soundNames; music loops
-/// on its own source. While sound is off no sound is started.
+/// Sound and music player of the scene; clips are found by name through soundNames.
 /// </summary>
 public class AudioPlayer : MonoBehaviour
 {
     public static AudioPlayer instance;
-    /// <summary>
-    /// The clips' names; a name's index is its clip's index.
-    /// </summary>
     public static List<string> soundNames = new List<string>();
 
     public AudioClip[] clips;
@@ -23,9 +19,9 @@ public class AudioPlayer : MonoBehaviour
     {
         instance = this;
         soundNames = new List<string>();
-        foreach (AudioClip clip in clips)
+        for (int i = 0, len = clips.Length; i < len; i++)
         {
-            soundNames.Add(clip.name);
+            soundNames.Add(clips[i].name);
         }
         musicSource = gameObject.AddComponent<AudioSource>();
         musicSource.playOnAwake = false;
@@ -82,9 +78,6 @@ public class AudioPlayer : MonoBehaviour
         soundSource.volume = volume;
     }
 
-    /// <summary>
-    /// Adds a 3D source on a new child of parent; it starts only when play is set and sound is on.
-    /// </summary>
     public AudioSource createSoundSource(Transform parent, float maxDistance, float volume, AudioClip clip, bool loop, bool play)
     {
         GameObject obj = new GameObject(clip.name);

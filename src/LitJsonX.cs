@@ -1,3 +1,2 @@
-// XGlobal names LitJson by its old namespace; the package's types come in through the global
-// using of LitJson in Game.csproj.
+// LitJson's old namespace; its types come in through the global using in Game.csproj.
 namespace LitJsonX { }

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Extra (asset bundle) cars: takes their settings from the extra data's "AB_Cars" and loads a
-/// car's bundle from the SD card once its app has put it there. Made on first use and kept across
-/// scene loads.
+/// Asset bundle cars: their settings from the extra data and their bundles from the SD card.
 /// </summary>
 public class LoadAB_Car : MonoBehaviour
 {
@@ -25,24 +23,21 @@ public class LoadAB_Car : MonoBehaviour
         }
     }
 
-    /// <summary>Whether the last loadGetNew found the car's bundle.</summary>
     public bool abIsDone;
 
-    /// <summary>
-    /// Sets HotNum, abpkgName, otherpkgName and CarModelmg of each car named by an entry's
-    /// "CarName". A null list (no "AB_Cars" in the data) changes nothing.
-    /// </summary>
     public void ParseAB_CarJsonData(List<JSONObject> list)
     {
         if (list == null)
         {
             return;
         }
-        foreach (JSONObject item in list)
+        for (int i = 0, len = list.Count; i < len; i++)
         {
+            JSONObject item = list[i];
             string carName = item["CarName"].str;
-            foreach (XGameConfigs.Car car in XGameConfigs.instance.cars)
+            for (int j = 0, carLen = XGameConfigs.instance.cars.Count; j < carLen; j++)
             {
+                XGameConfigs.Car car = XGameConfigs.instance.cars[j];
                 if (car.name == carName)
                 {
                     car.HotNum = (int)item["HotNum"].n;
@@ -54,10 +49,6 @@ public class LoadAB_Car : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Loads the car's bundle; when it is there the car is recorded as downloaded and
-    /// LoadABcarSuccess is sent. abIsDone holds the outcome.
-    /// </summary>
     public IEnumerator loadGetNew(int carIdx)
     {
         XGameConfigs.Car car = XGameConfigs.instance.cars[carIdx];

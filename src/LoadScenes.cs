@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Loads a package level: its asset bundle from the SD card (the file LocalDB.IsAbfileExit
-/// checks), then the scene. UILoading makes it once and keeps it across scene loads.
+/// Loads a package level: its asset bundle from the SD card, then the scene.
 /// </summary>
 public class LoadScenes : MonoBehaviour
 {
@@ -19,7 +18,6 @@ public class LoadScenes : MonoBehaviour
         string path = XGlobal.XReadOnly.SD_card_ABPath + XGameConfigs.instance.matchLevels[XGlobal.curBigLv].matches[0].scene + "/AssetBundles/Android/Android";
         AssetBundle bundle = AssetBundle.LoadFromFile(path);
         yield return Application.LoadLevelAsync(levelName);
-        // Released after the load so the same level's bundle can be loaded again next time.
         if (bundle != null)
         {
             bundle.Unload(false);

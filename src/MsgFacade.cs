@@ -32,17 +32,15 @@ public static class MsgFacade
         mediators.Remove(mediator);
     }
 
-    /// <summary>
-    /// Delivers to a copy of the list, so a handler may register or remove mediators; one removed
-    /// meanwhile does not get the message.
-    /// </summary>
     public static void sendMsg(MsgType msgId, object body = null, Action action = null)
     {
-        foreach (MsgMediator mediator in mediators.ToArray())
+        // A handler may register or remove mediators; one removed meanwhile gets nothing.
+        MsgMediator[] receivers = mediators.ToArray();
+        for (int i = 0, len = receivers.Length; i < len; i++)
         {
-            if (mediators.Contains(mediator))
+            if (mediators.Contains(receivers[i]))
             {
-                mediator.handleMsg(msgId, body, action);
+                receivers[i].handleMsg(msgId, body, action);
             }
         }
     }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Receiver of MsgFacade messages; register it with MsgFacade.registorMediator.
+/// Receiver of MsgFacade messages.
 /// </summary>
 public interface MsgMediator
 {

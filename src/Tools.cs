@@ -43,9 +43,6 @@ namespace XUtils
             return Instantiate(prefab, parent, localPosition, Quaternion.identity, Vector3.one);
         }
 
-        /// <summary>
-        /// Clones the prefab under parent with the given local position, rotation and scale.
-        /// </summary>
         public static GameObject Instantiate(GameObject prefab, Transform parent, Vector3 localPosition, Quaternion localRotation, Vector3 localScale)
         {
             GameObject obj = Object.Instantiate(prefab);

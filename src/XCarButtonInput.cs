@@ -1,6 +1,8 @@
 using UnityEngine;
 
-/// <summary>The race's on-screen button input (XInputDevice looks it up); the race is not part of this code.</summary>
+/// <summary>
+/// On-screen button input of the race.
+/// </summary>
 public class XCarButtonInput : MonoBehaviour
 {
 }

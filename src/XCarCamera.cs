@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The race scene's camera; UILoading plays the load-complete sound under it.
+/// Camera of a race scene.
 /// </summary>
 public class XCarCamera : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Prefabs the garage clones at run time; set in the scene.
+/// Prefabs cloned at run time.
 /// </summary>
 public class XGamePrefabs : MonoBehaviour
 {

@@ -13,7 +13,7 @@ public class XUser
     public XUser()
     {
         instance = this;
-        for (int i = 0; i < XGameConfigs.instance.cars.Count; i++)
+        for (int i = 0, len = XGameConfigs.instance.cars.Count; i < len; i++)
         {
             carDatas.Add(new CarData(i));
         }
@@ -30,7 +30,7 @@ public class XUser
     }
 
     /// <summary>
-    /// A car's paint and its stats with the upgrade levels from LocalDB applied.
+    /// A car's paint and its stats with its upgrade levels.
     /// </summary>
     public class CarData
     {
@@ -49,9 +49,6 @@ public class XUser
             updateCarProperty();
         }
 
-        /// <summary>
-        /// Base value plus level × per-level gain for each stat, as the upgrade panel shows it.
-        /// </summary>
         public void updateCarProperty()
         {
             XGameConfigs cfg = XGameConfigs.instance;
