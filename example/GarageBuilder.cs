@@ -436,6 +436,21 @@ static class GarageBuilder
         top.ablevelBtn.onValueChanged.AddListener(top.onABLevelTab);
         top.abcarBtn.onValueChanged.AddListener(top.onABcarTab);
         Btn(t, "Btn-Close");
+        FreeControls(g);
+    }
+
+    /// <summary>FreeCoinDlg's gold and diamond buttons; MaintainDlg's wear; the free-repair buttons.</summary>
+    static void FreeControls(GarageScene g)
+    {
+        GameObject gold = Btn(g.freeCoinDlg.transform, "Btn-Gold", "FREE");
+        g.freeCoinDlg.goldBtn = gold.GetComponent<Button>();
+        g.freeCoinDlg.goldTxt = gold.transform.Find("Text").GetComponent<Text>();
+        GameObject diamond = Btn(g.freeCoinDlg.transform, "Btn-Diamond", "FREE");
+        g.freeCoinDlg.diamondBtn = diamond.GetComponent<Button>();
+        g.freeCoinDlg.diamondTxt = diamond.transform.Find("Text").GetComponent<Text>();
+        g.maintainDlg.wearTxt = Label(g.maintainDlg.transform, "Wear");
+        g.maintainDlg.freeRepairBtn = Btn(g.maintainDlg.transform, "Btn-FreeRepair", "FREE REPAIR");
+        g.maintainTimerDlg.freeRepairBtn = Btn(g.maintainTimerDlg.transform, "Btn-FreeRepair", "FREE REPAIR");
     }
 
     /// <summary>TipManager and its tips (all hidden).</summary>

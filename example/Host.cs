@@ -7,7 +7,7 @@
 //                                  of the target (e.g. "Canvas commonClick BtnShop"); a number, bool
 //                                  (true/false) or enum (name or number) parameter takes its own type; a
 //                                  PointerEventData parameter needs no arg ("<toggle path> OnPointerClick").
-//   static <Type>.<Method> [arg]   calls a public static method (e.g. "static XGlobal.getFreeGold").
+//   static <Type>.<Method> [arg]   calls a public static method (e.g. "static LocalDB.updateLoginReward false").
 //   wait <seconds>                 runs the frame loop that long.
 //   escape                         presses the Back key (Escape) for one frame.
 //

@@ -6,6 +6,24 @@ using UnityEngine.UI;
 /// </summary>
 public class MaintainTimerDlg : BasePopupUI
 {
+    public GameObject freeRepairBtn;
+
+    public override void show(System.Action showCompleteEvent = null)
+    {
+        base.show(showCompleteEvent);
+        freeRepairBtn.SetActive(XGlobal.canFreeRepair);
+    }
+
+    public void commonClick(GameObject btn)
+    {
+        switch (btn.name)
+        {
+            case "Btn-FreeRepair":
+                XGlobal.getFreeRepair(LocalDB.curCarIdx);
+                break;
+        }
+    }
+
     public void repairComplete(int carIdx)
     {
         hide();

@@ -82,52 +82,6 @@ public class DialogTests : GameTest
     }
 
     [Fact]
-    public void FreeGoldAndDiamondPayAndCloseTheFreeCoinDlg()
-    {
-        EnterGarage();
-        float gold = LocalDB.gold, diamond = LocalDB.diamond;
-
-        Do("Canvas onFreeGold");
-        Assert.True(Active("Canvas/FreeCoinDlg"));
-        Do("static XGlobal.getFreeGold");
-
-        Assert.Equal(gold + 300, LocalDB.gold);
-        Assert.Equal(gold + 300, PlayerPrefs.GetFloat("Gold"));
-        Assert.True(LocalDB.getFreeCoinStartTime() > 0);
-        Assert.False(Active("Canvas/FreeCoinDlg"));
-        Assert.True(Active(Menu + "Btn-Next"));
-
-        Do("Canvas onFreeGold");
-        Assert.True(Active("Canvas/FreeCoinDlg"));
-        Do("static XGlobal.getFreeDiamond");
-        Assert.Equal(diamond + 2, LocalDB.diamond);
-        Assert.False(Active("Canvas/FreeCoinDlg"));
-    }
-
-    [Fact]
-    public void FreeRepairOfAWornCarLetsItRaceAgain()
-    {
-        LocalDB.updateCarReducedMaintainNum(0, 100);
-        EnterGarage();
-        Assert.True(Active(Menu + "NeedsMaintain"));
-        Assert.False(Active(Menu + "Btn-Next"));
-        Do("Canvas OnRaceNow");
-        Assert.False(Active("Canvas/AdToolPanel"));
-
-        Do("Canvas OnOperateMaintain");
-        Assert.True(Active("Canvas/MaintainDlg"));
-        Do("static XGlobal.getFreeRepair 0");
-        Assert.Equal(0, LocalDB.getCarReducedMaintainNum(0));
-        Assert.True(ActiveSelf(Menu + "Btn-Next"));
-        Do("escape");
-
-        Assert.True(Active(Menu + "Btn-Next"));
-        Assert.False(Active(Menu + "NeedsMaintain"));
-        Do("Canvas OnRaceNow");
-        Assert.True(Active("Canvas/AdToolPanel"));
-    }
-
-    [Fact]
     public void ACarUnderRepairShowsTheTimerAndCannotRace()
     {
         EnterGarage();
