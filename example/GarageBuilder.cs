@@ -436,6 +436,29 @@ static class GarageBuilder
         top.ablevelBtn.onValueChanged.AddListener(top.onABLevelTab);
         top.abcarBtn.onValueChanged.AddListener(top.onABcarTab);
         Btn(t, "Btn-Close");
+        ShopMissionControls(g);
+    }
+
+    /// <summary>
+    /// The shop's pack, VIP and gift buttons; the mission lists and their row prefab (under GamePrefabs/UI,
+    /// 100 high).
+    /// </summary>
+    static void ShopMissionControls(GarageScene g)
+    {
+        Transform shop = g.shopDlg.transform;
+        foreach (int n in new[] { 12, 36, 60, 110, 200, 300 })
+            Btn(shop, "Tabs/Diamond/BuyDiamond" + n, n + " DIAMONDS");
+        Btn(shop, "Tabs/Vip/BuyVipNormal", "BUY VIP");
+        Btn(shop, "Tabs/CarGift/Gift0/BuyCarGift1", "BUY");
+        Btn(shop, "Tabs/CarGift/Gift1/BuyCarGift2", "BUY");
+
+        MissionDlg m = g.missionDlg;
+        m.taskScroll = Scroll(m.transform, "Task", out _);
+        m.missionItem = Obj(Host.Find("GamePrefabs/UI").transform, "MissionItem");
+        ((RectTransform)m.missionItem.transform).sizeDelta = new Vector2(600, 100);
+        Label(m.missionItem.transform, "Name");
+        Label(m.missionItem.transform, "Progress");
+        Btn(m.missionItem.transform, "Claim", "CLAIM").AddComponent<UIDataCart>().bindData = new XGlobal.XVariant();
     }
 
     /// <summary>TipManager and its tips (all hidden).</summary>

@@ -30,6 +30,7 @@ public class ShopDlg : BasePopupUI
     {
         base.show(showCompleteEvent);
         checkCarGiftState();
+        buyVipSuccess();
     }
 
     public void setShopTab(ShopTabState state)
@@ -42,7 +43,8 @@ public class ShopDlg : BasePopupUI
 
     public void buyVipSuccess()
     {
-        vipLevelTxt.text = "" + LocalDB.vipLv;
+        // vipLv counts tiers from 0 and is -1 before the first VIP.
+        vipLevelTxt.text = LocalDB.vipLv >= 0 ? "" + (LocalDB.vipLv + 1) : "";
     }
 
     public void checkCarGiftState()
@@ -50,6 +52,40 @@ public class ShopDlg : BasePopupUI
         for (int i = 0; i < carGifts.Length; i++)
         {
             carGifts[i].SetActive(LocalDB.getCarGiftState(i));
+        }
+    }
+
+    public void commonClick(GameObject btn)
+    {
+        switch (btn.name)
+        {
+            case "BuyDiamond12":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyDiamond12);
+                break;
+            case "BuyDiamond36":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyDiamond36);
+                break;
+            case "BuyDiamond60":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyDiamond60);
+                break;
+            case "BuyDiamond110":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyDiamond110);
+                break;
+            case "BuyDiamond200":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyDiamond200);
+                break;
+            case "BuyDiamond300":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyDiamond300);
+                break;
+            case "BuyVipNormal":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyVipNormal);
+                break;
+            case "BuyCarGift1":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyCarGift1_CarId_6);
+                break;
+            case "BuyCarGift2":
+                XGlobal.DoBilling(XGlobal.XReadOnly.BuyCarGift2_CarId_14_15_16);
+                break;
         }
     }
 }

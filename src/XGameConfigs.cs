@@ -164,6 +164,7 @@ public class XGameConfigs
         public MissionType type;
         public int completeNum;
         public string missionName;
+        public int rewardGold;
     }
 
     /// <summary>

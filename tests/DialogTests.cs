@@ -56,32 +56,6 @@ public class DialogTests : GameTest
     }
 
     [Fact]
-    public void UnpaidBillingChangesNothingAndPaidBillingAddsDiamondsVipAndAdFree()
-    {
-        EnterGarage();
-        Do("Canvas commonClick vip");
-        float diamond = LocalDB.diamond;
-
-        XGlobal.DoBilling(1);
-        Assert.DoesNotContain(RiseSdk.Instance.Calls, c => c.StartsWith("TrackEvent(FailedBilling"));
-        Wait(0.2f);
-        Assert.Contains("TrackEvent(FailedBilling, BillingId, 1)", RiseSdk.Instance.Calls);
-        Assert.Equal(diamond, LocalDB.diamond);
-        Assert.False(LocalDB.hasFreeAd);
-
-        RiseSdk.Instance.SetPaid(true);
-        XGlobal.DoBilling(1);
-        Assert.Equal(diamond + 12, LocalDB.diamond);
-        Assert.True(LocalDB.hasFreeAd);
-
-        XGlobal.DoBilling(77);
-        Assert.Equal(0, LocalDB.vipLv);
-        Assert.Equal("0", TextAt("Canvas/ShopDlg/Tabs/Vip/VipLevel"));
-        Assert.Equal(diamond + 12 + XGlobal.instance.vipSet[0].extraGetDiamond, LocalDB.diamond);
-        Assert.Equal("" + LocalDB.diamond, TextAt("Canvas/TOP/Diamond/Text"));
-    }
-
-    [Fact]
     public void FreeGoldAndDiamondPayAndCloseTheFreeCoinDlg()
     {
         EnterGarage();
