@@ -359,9 +359,18 @@ static class GarageBuilder
         return dlg.AddComponent<T>();
     }
 
+    /// <summary>The region slots one cell apart: the cell GridAndLoop loops them by.</summary>
+    static void RegionCells(UISelectLevel s)
+    {
+        s.levelItemRoot.GetComponent<GridAndLoop>().cellWidth = 170;
+        for (int i = 0; i < s.levelItems.Count; i++)
+            ((RectTransform)s.levelItems[i]).anchoredPosition = new Vector2(i * 170, 0);
+    }
+
     /// <summary>Every GarageScene dialog, inactive, named after its class.</summary>
     static void Dialogs(Transform c, GarageScene g)
     {
+        RegionCells(g.uiSelectLevel);
         g.driverInfo = Dialog<DriverInfo>(c, "DRIVER");
         g.maintainTimerDlg = Dialog<MaintainTimerDlg>(c, "REPAIRING");
         g.missionDlg = Dialog<MissionDlg>(c, "MISSIONS");

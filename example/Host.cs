@@ -10,6 +10,7 @@
 //   static <Type>.<Method> [arg]   calls a public static method (e.g. "static XGlobal.getFreeGold").
 //   wait <seconds>                 runs the frame loop that long.
 //   escape                         presses the Back key (Escape) for one frame.
+//   scroll <path> <dx> <dy>        moves the content of the ScrollRect at path by (dx, dy), as a drag would.
 //
 // Paths are object names from the root joined by '/'; a name shared by siblings takes [n] (0-based among
 // them), as the screen prints it; inactive objects are found too. An argument with spaces may be put in
@@ -87,6 +88,8 @@ public static class Host
 
     static string Run(List<string> w)
     {
+        if (w[0] == "scroll")
+            return Scroll(w);
         if (w.Count > 3)
             return "too many words (quote an argument that has spaces)";
         string arg = w.Count > 2 ? w[2] : null;
@@ -126,6 +129,19 @@ public static class Host
         if (error != null)
             return error;
         target.SendMessage(w[1], value);
+        return null;
+    }
+
+    static string Scroll(List<string> w)
+    {
+        GameObject go = w.Count == 4 ? Find(w[1]) : null;
+        ScrollRect rect = go == null ? null : go.GetComponent<ScrollRect>();
+        float dx = 0, dy = 0;
+        if (rect == null || !float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+            || !float.TryParse(w[3], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+            return "usage: scroll <ScrollRect path> <dx> <dy>";
+        Vector2 p = rect.content.anchoredPosition;
+        rect.content.anchoredPosition = new Vector2(p.x + dx, p.y + dy);
         return null;
     }
 

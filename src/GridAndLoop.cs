@@ -1,7 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Loops its children over maxIndex entries: child i shows real index (offset + i) mod maxIndex.
+/// Loops its children, laid out cellWidth apart from x 0, over maxIndex entries as its content
+/// scrolls sideways: once the content has moved by a cell, the slot that left one end goes to the
+/// other end with its new real index, and the content moves back by that cell.
 /// </summary>
 public class GridAndLoop : MonoBehaviour
 {
@@ -11,38 +13,39 @@ public class GridAndLoop : MonoBehaviour
 
     public int maxIndex;
 
-    private int offset;
+    public float cellWidth;
 
-    /// <summary>
-    /// UISelectLevel enables this before it adds its handler, so the first hand-over comes in Start.
-    /// </summary>
-    void Start()
+    private int firstIndex;
+
+    void Update()
     {
-        scroll(0);
+        RectTransform content = (RectTransform)transform;
+        int last = content.childCount - 1;
+        while (content.anchoredPosition.x <= -cellWidth)
+        {
+            firstIndex = (firstIndex + 1) % maxIndex;
+            moveSlot(content, 0, last, (firstIndex + last) % maxIndex, cellWidth);
+        }
+        while (content.anchoredPosition.x >= cellWidth)
+        {
+            firstIndex = (firstIndex + maxIndex - 1) % maxIndex;
+            moveSlot(content, last, 0, firstIndex, -cellWidth);
+        }
     }
 
-    void OnEnable()
+    private void moveSlot(RectTransform content, int from, int to, int realIndex, float back)
     {
-        scroll(0);
-    }
-
-    /// <summary>
-    /// Moves the list by step entries and hands every child its new real index.
-    /// </summary>
-    public void scroll(int step)
-    {
-        if (maxIndex <= 0)
+        Transform slot = content.GetChild(from);
+        slot.SetSiblingIndex(to);
+        for (int i = 0, len = content.childCount; i < len; i++)
         {
-            return;
+            RectTransform child = (RectTransform)content.GetChild(i);
+            child.anchoredPosition = new Vector2(i * cellWidth, child.anchoredPosition.y);
         }
-        offset = ((offset + step) % maxIndex + maxIndex) % maxIndex;
-        if (onInitializeItem == null)
+        content.anchoredPosition = new Vector2(content.anchoredPosition.x + back, content.anchoredPosition.y);
+        if (onInitializeItem != null)
         {
-            return;
-        }
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            onInitializeItem(transform.GetChild(i).gameObject, i, (offset + i) % maxIndex);
+            onInitializeItem(slot.gameObject, to, realIndex);
         }
     }
 }

@@ -103,6 +103,14 @@ namespace UnityEngine
         }
         int IndexOfChild(Transform t) => m_Children.FindIndex(c => ReferenceEquals(c, t));
 
+        // Among the parent's children only; a root object keeps its place.
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent is null) return;
+            m_Parent.m_Children.RemoveAt(m_Parent.IndexOfChild(this));
+            m_Parent.m_Children.Insert(index, this);
+        }
+
         // Path of child names; includes inactive children; null when missing.
         public Transform Find(string name)
         {
