@@ -436,6 +436,55 @@ static class GarageBuilder
         top.ablevelBtn.onValueChanged.AddListener(top.onABLevelTab);
         top.abcarBtn.onValueChanged.AddListener(top.onABcarTab);
         Btn(t, "Btn-Close");
+        SettingRewardDriverControls(g);
+    }
+
+    /// <summary>SettingDlg's sliders, toggles and close button; LoginRewardDlg's days and claim button; DriverInfo's name.</summary>
+    static void SettingRewardDriverControls(GarageScene g)
+    {
+        SettingDlg s = g.setting;
+        Transform t = s.transform;
+        s.musicSlider = Add<Slider>(t, "Music");
+        s.soundSlider = Add<Slider>(t, "Sound");
+        s.shakeToggle = Add<Toggle>(t, "Shake");
+        s.blurToggle = Add<Toggle>(t, "Blur");
+        s.qualityToggle = Add<Toggle>(t, "HighQuality");
+        s.musicSlider.onValueChanged.AddListener(s.onMusicVolume);
+        s.soundSlider.onValueChanged.AddListener(s.onSoundVolume);
+        s.shakeToggle.onValueChanged.AddListener(s.onShake);
+        s.blurToggle.onValueChanged.AddListener(s.onBlur);
+        s.qualityToggle.onValueChanged.AddListener(s.onHighQuality);
+        ToggleGroup control = Add<ToggleGroup>(t, "Control");
+        s.controlToggles = new[] { "Touch", "Tilt" }.Select(n => Add<Toggle>(t, "Control/" + n)).ToArray();
+        s.controlToggles[1].onValueChanged.AddListener(s.onTilt);
+        ToggleGroup cam = Add<ToggleGroup>(t, "Camera");
+        s.camToggles = Enumerable.Range(0, 3).Select(i => Add<Toggle>(t, "Camera/Cam" + i)).ToArray();
+        foreach (Toggle toggle in s.controlToggles)
+            toggle.group = control;
+        foreach (Toggle toggle in s.camToggles)
+        {
+            toggle.group = cam;
+            toggle.onValueChanged.AddListener(s.onCamMode);
+        }
+        string[] names = { "Music", "Sound", "Shake", "Blur", "HighQuality", "Control/Touch", "Control/Tilt", "Camera/Cam0", "Camera/Cam1", "Camera/Cam2" };
+        string[] captions = { "MUSIC", "SOUND", "SHAKE", "BLUR", "HIGH QUALITY", "TOUCH", "TILT", "CHASE CAMERA", "NEAR CAMERA", "COCKPIT CAMERA" };
+        for (int i = 0; i < names.Length; i++)
+            Label(t, names[i] + "/Label", captions[i]);
+        Btn(t, "Btn-Close");
+
+        LoginRewardDlg login = g.loginRewardDlg;
+        login.rewardSet[2].carName = XGameConfigs.instance.cars[XGlobal.XReadOnly.LOGIN_DAY_3_CAR].name;
+        login.dayItems = Enumerable.Range(1, 7).Select(day =>
+        {
+            Transform d = Obj(login.transform, "Days/Day" + day).transform;
+            Label(d, "Title", "DAY " + day);
+            Label(d, "Car");
+            Label(d, "Today", "TODAY", false);
+            return d;
+        }).ToArray();
+        Btn(login.transform, "Claim", "CLAIM");
+
+        g.driverInfo.nameTxt = Label(g.driverInfo.transform, "Name");
     }
 
     /// <summary>TipManager and its tips (all hidden).</summary>

@@ -5,4 +5,11 @@ using UnityEngine.UI;
 /// </summary>
 public class DriverInfo : BasePopupUI
 {
+    public Text nameTxt;
+
+    public override void show(System.Action showCompleteEvent = null)
+    {
+        base.show(showCompleteEvent);
+        nameTxt.text = LocalDB.getDriverName();
+    }
 }

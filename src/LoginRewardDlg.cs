@@ -14,4 +14,40 @@ public class LoginRewardDlg : BasePopupUI
     }
 
     public RewardSet[] rewardSet;
+    // One per rewardSet entry, each with a "Car" Text and a "Today" mark.
+    public Transform[] dayItems;
+
+    public override void show(Action showCompleteEvent = null)
+    {
+        base.show(showCompleteEvent);
+        for (int i = 0, len = dayItems.Length; i < len; i++)
+        {
+            dayItems[i].Find("Car").GetComponent<Text>().text = rewardSet[i].carName;
+            dayItems[i].Find("Today").gameObject.SetActive(i == LocalDB.loginDay - 1);
+        }
+    }
+
+    public void commonClick(GameObject btn)
+    {
+        switch (btn.name)
+        {
+            case "Claim":
+                {
+                    // The dialog can also be opened with nothing to claim.
+                    if (LocalDB.hasLoginReward)
+                    {
+                        // Days 3 and 7 give a car, once.
+                        if ((LocalDB.loginDay == 3 || LocalDB.loginDay == 7) && !LocalDB.loginRewardCar(LocalDB.loginDay))
+                        {
+                            LocalDB.updateCarUnlocked(LocalDB.loginDay == 3 ? XGlobal.XReadOnly.LOGIN_DAY_3_CAR : XGlobal.XReadOnly.LOGIN_DAY_7_CAR, true);
+                            LocalDB.updateLoginRewardCar(LocalDB.loginDay, true);
+                        }
+                        // Cleared before closing, or the garage would offer the reward again.
+                        LocalDB.updateLoginReward(false);
+                    }
+                    MsgFacade.sendMsg(MsgFacade.MsgType.HideLoginRewardDlg);
+                }
+                break;
+        }
+    }
 }

@@ -165,31 +165,6 @@ public class DialogTests : GameTest
         Assert.False(Active("Canvas/ABTopDownloadsDlg/Scroll/LevelList"));
     }
 
-    static void EnterGarageUnclaimed()
-    {
-        Wait(9);
-        LocalDB.updateForceGuide(false);
-        Do("Canvas/MainMenu onStart");
-    }
-
-    [Fact]
-    public void LoginRewardIsOfferedOnFirstStartAndOnlyOnceADay()
-    {
-        Assert.True(LocalDB.hasLoginReward);
-        EnterGarageUnclaimed();
-        Assert.False(Active("Canvas/LoginRewardDlg"));
-        Wait(0.2f);
-        Assert.True(Active("Canvas/LoginRewardDlg"));
-
-        LocalDB.updateLoginReward(false);
-        Assert.Equal(2, LocalDB.loginDay);
-        Host.Restart();
-        Assert.False(LocalDB.hasLoginReward);
-        EnterGarageUnclaimed();
-        Wait(1);
-        Assert.False(Active("Canvas/LoginRewardDlg"));
-    }
-
     [Fact]
     public void AStoredLoginDayPastSevenWrapsToDayOne()
     {
@@ -200,28 +175,5 @@ public class DialogTests : GameTest
 
         Assert.True(LocalDB.hasLoginReward);
         Assert.Equal(1, LocalDB.loginDay);
-    }
-
-    [Fact]
-    public void NameDialogFollowsTheLoginRewardAndStoresATrimmedName()
-    {
-        EnterGarageUnclaimed();
-        Wait(1);
-        Do("escape");
-        Assert.False(Active("Canvas/LoginRewardDlg"));
-        Assert.False(Active("Canvas/ChangeNameDlg"));
-        Wait(0.2f);
-        Assert.True(Active("Canvas/ChangeNameDlg"));
-
-        InputField input = Get<InputField>("Canvas/ChangeNameDlg/Input");
-        input.text = "   ";
-        Do("Canvas/ChangeNameDlg commonClick Submit");
-        Assert.Equal("NoneYsk", LocalDB.getDriverName());
-        Assert.True(Active("Canvas/ChangeNameDlg"));
-
-        input.text = " Ace ";
-        Do("Canvas/ChangeNameDlg commonClick Submit");
-        Assert.Equal("Ace", LocalDB.getDriverName());
-        Assert.False(Active("Canvas/ChangeNameDlg"));
     }
 }

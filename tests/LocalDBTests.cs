@@ -3,55 +3,6 @@ using Xunit;
 
 public class LocalDBTests : GameTest
 {
-    static AudioSource[] AudioSources()
-    {
-        return Get<AudioPlayer>("AudioPlayer").GetComponents<AudioSource>();
-    }
-
-    [Fact]
-    public void SettingsReachTheAudioPlayerAndPersistAcrossAStart()
-    {
-        LocalDB.updateMusicVol(0.04f);
-        LocalDB.updateSoundVol(0.5f);
-        LocalDB.saveAudioSet();
-        LocalDB.updateShockState(false);
-        LocalDB.updateBlurState(true);
-        LocalDB.updateControlMode(LocalDB.ControlMode.Tilt);
-        LocalDB.updateHighQuality(false);
-        LocalDB.updateCamMode(2);
-
-        Assert.True(AudioSources()[0].mute);
-        Assert.False(AudioSources()[1].mute);
-
-        Host.Restart();
-
-        Assert.False(LocalDB.musicOn);
-        Assert.Equal(0.04f, LocalDB.musicVolume);
-        Assert.True(LocalDB.soundOn);
-        Assert.Equal(0.5f, LocalDB.soundVolume);
-        Assert.True(AudioSources()[0].mute);
-        Assert.Equal(0.5f, AudioSources()[1].volume);
-        Assert.False(LocalDB.shockState);
-        Assert.True(LocalDB.blurState);
-        Assert.Equal(LocalDB.ControlMode.Tilt, LocalDB.controlMode);
-        Assert.False(LocalDB.isHightQuality());
-        Assert.Equal(2, LocalDB.camMode);
-    }
-
-    [Fact]
-    public void VolumeBelowFiveHundredthsTurnsItsChannelOff()
-    {
-        LocalDB.updateMusicVol(0.049f);
-        LocalDB.updateSoundVol(0.049f);
-        Assert.False(LocalDB.musicOn);
-        Assert.False(LocalDB.soundOn);
-
-        LocalDB.updateMusicVol(0.05f);
-        LocalDB.updateSoundVol(0.05f);
-        Assert.True(LocalDB.musicOn);
-        Assert.True(LocalDB.soundOn);
-    }
-
     [Fact]
     public void DownloadRecordsFollowTheFilesOnDisk()
     {

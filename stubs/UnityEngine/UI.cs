@@ -1,6 +1,6 @@
 // Part of the plain stand-in for the Unity engine (UnityEngine), used because Unity cannot run here.
-// UnityEngine.UI: graphics keep their state (nothing is drawn); Toggle/ToggleGroup fire their
-// events as Unity's do. A Graphic, ScrollRect or InputField gives its object a RectTransform (see
+// UnityEngine.UI: graphics keep their state (nothing is drawn); Toggle/ToggleGroup and Slider fire
+// their events as Unity's do. A Graphic, ScrollRect or InputField gives its object a RectTransform (see
 // GameObject.cs).
 using System;
 using System.Collections.Generic;
@@ -60,6 +60,25 @@ namespace UnityEngine.UI
     }
 
     public class Button : Selectable { }
+
+    // Setting value fires onValueChanged when it changes.
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        public SliderEvent onValueChanged = new SliderEvent();
+        [SerializeField] float m_Value;
+
+        public float value
+        {
+            get => m_Value;
+            set
+            {
+                if (m_Value == value) return;
+                m_Value = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
 
     // Setting isOn fires onValueChanged when it changes. In a group, Unity's order: the group turns
     // the other toggles off first (their events fire), then this toggle's event fires; a group that
