@@ -25,6 +25,7 @@ public class LoginRewardDlg : BasePopupUI
             dayItems[i].Find("Car").GetComponent<Text>().text = rewardSet[i].carName;
             dayItems[i].Find("Today").gameObject.SetActive(i == LocalDB.loginDay - 1);
         }
+        transform.Find("Claim").gameObject.SetActive(LocalDB.hasLoginReward);
     }
 
     public void commonClick(GameObject btn)
@@ -33,18 +34,14 @@ public class LoginRewardDlg : BasePopupUI
         {
             case "Claim":
                 {
-                    // The dialog can also be opened with nothing to claim.
-                    if (LocalDB.hasLoginReward)
+                    // Days 3 and 7 give a car, once.
+                    if ((LocalDB.loginDay == 3 || LocalDB.loginDay == 7) && !LocalDB.loginRewardCar(LocalDB.loginDay))
                     {
-                        // Days 3 and 7 give a car, once.
-                        if ((LocalDB.loginDay == 3 || LocalDB.loginDay == 7) && !LocalDB.loginRewardCar(LocalDB.loginDay))
-                        {
-                            LocalDB.updateCarUnlocked(LocalDB.loginDay == 3 ? XGlobal.XReadOnly.LOGIN_DAY_3_CAR : XGlobal.XReadOnly.LOGIN_DAY_7_CAR, true);
-                            LocalDB.updateLoginRewardCar(LocalDB.loginDay, true);
-                        }
-                        // Cleared before closing, or the garage would offer the reward again.
-                        LocalDB.updateLoginReward(false);
+                        LocalDB.updateCarUnlocked(LocalDB.loginDay == 3 ? XGlobal.XReadOnly.LOGIN_DAY_3_CAR : XGlobal.XReadOnly.LOGIN_DAY_7_CAR, true);
+                        LocalDB.updateLoginRewardCar(LocalDB.loginDay, true);
                     }
+                    // Cleared before closing, or the garage would offer the reward again.
+                    LocalDB.updateLoginReward(false);
                     MsgFacade.sendMsg(MsgFacade.MsgType.HideLoginRewardDlg);
                 }
                 break;
