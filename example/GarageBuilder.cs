@@ -44,6 +44,7 @@ static class GarageBuilder
         Btn(c, "MainMenu/Btn-Setting", "SETTINGS");
         g.waitMask = Img(c, "WaitMask", false).gameObject;
         Label(c, "WaitMask/Text", "Loading...");
+        g.waitMask.AddComponent<FullScreenMask>();
         g.uiSelectLevel = SelectLevel(c);
         g.uiSelectMatch = SelectMatch(c);
         g.adToolPanel = AdToolPanel(c);

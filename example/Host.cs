@@ -2,11 +2,16 @@
 // runs the frame loop and takes one command a line:
 //
 //   <path> <method> [arg]          tap: calls method on the object at path through SendMessage.
-//                                  arg is an int if it parses as one, else a string; when the method takes
+//                                  arg is an int if it parses as one, else a string (a string parameter
+//                                  takes it as written, digits too); when the method takes
 //                                  a GameObject, arg names the button: a path, or the name of a descendant
 //                                  of the target (e.g. "Canvas commonClick BtnShop"); a number, bool
 //                                  (true/false) or enum (name or number) parameter takes its own type; a
 //                                  PointerEventData parameter needs no arg ("<toggle path> OnPointerClick").
+//                                  A tap lands only where a user's could: the target and a button named by
+//                                  arg are active, that button (Button or Toggle) is interactable, and no
+//                                  active FullScreenMask is drawn over either; else one line says why and
+//                                  nothing runs.
 //   static <Type>.<Method> [arg]   calls a public static method (e.g. "static XGlobal.getFreeGold").
 //   wait <seconds>                 runs the frame loop that long.
 //   escape                         presses the Back key (Escape) for one frame.
@@ -110,6 +115,9 @@ public static class Host
         GameObject target = Find(w[0]);
         if (target == null)
             return "no object at " + w[0];
+        string refused = Refused(target, false);
+        if (refused != null)
+            return refused;
         const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         MethodInfo method = target.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods(any))
             .FirstOrDefault(m => m.Name == w[1] && m.GetParameters().Length <= 1);
@@ -125,6 +133,8 @@ public static class Host
         string error = ArgumentFor(ps[0], arg, target, out value);
         if (error != null)
             return error;
+        if (value is GameObject button && (refused = Refused(button, true)) != null)
+            return refused;
         target.SendMessage(w[1], value);
         return null;
     }
@@ -159,8 +169,8 @@ public static class Host
 
     /// <summary>
     /// The argument as the parameter wants it: new event data, the default of an optional parameter, a
-    /// GameObject (path or descendant name), a number, bool or enum, else an int if it reads as one, else
-    /// the string.
+    /// GameObject (path or descendant name), a number, bool or enum, the string for a string parameter,
+    /// else an int if it reads as one, else the string.
     /// </summary>
     static string ArgumentFor(ParameterInfo p, string arg, GameObject target, out object value)
     {
@@ -188,8 +198,50 @@ public static class Host
             }
         }
         else
-            value = int.TryParse(arg, out int i) ? i : arg;
+            value = type != typeof(string) && int.TryParse(arg, out int i) ? i : arg;
         return value == null ? "cannot read \"" + arg + "\" as " + type.Name : null;
+    }
+
+    /// <summary>Why a tap on go would not land, or null.</summary>
+    static string Refused(GameObject go, bool button)
+    {
+        string path = PathOf(go.transform);
+        if (!go.activeInHierarchy)
+            return "tap refused: " + path + " is not active";
+        Selectable s = button ? (Selectable)go.GetComponent<Button>() ?? go.GetComponent<Toggle>() : null;
+        if (s != null && !s.interactable)
+            return "tap refused: " + path + " is not interactable";
+        GameObject mask = EngineHost.AllObjects().FirstOrDefault(m =>
+            m.activeInHierarchy && m.GetComponent<FullScreenMask>() != null && DrawnBefore(go.transform, m.transform));
+        return mask == null ? null : "tap refused: " + path + " is under " + PathOf(mask.transform);
+    }
+
+    /// <summary>Whether a is drawn before b on b's canvas, so b covers it: a comes first in hierarchy order
+    /// (b's ancestors do, its descendants do not).</summary>
+    static bool DrawnBefore(Transform a, Transform b)
+    {
+        if (a.root != b.root)
+            return false;
+        List<Transform> x = Chain(a), y = Chain(b);
+        int i = 0;
+        while (i < x.Count && i < y.Count && x[i] == y[i])
+            i++;
+        if (i == x.Count || i == y.Count)
+            return i < y.Count;
+        Transform p = x[i - 1];
+        for (int k = 0; p.GetChild(k) != y[i]; k++)
+            if (p.GetChild(k) == x[i])
+                return true;
+        return false;
+    }
+
+    /// <summary>The transforms from the root down to t.</summary>
+    static List<Transform> Chain(Transform t)
+    {
+        var chain = new List<Transform>();
+        for (; t != null; t = t.parent)
+            chain.Insert(0, t);
+        return chain;
     }
 
     static GameObject Descendant(Transform t, string name)

@@ -1,6 +1,8 @@
 // The console host: starts the game, prints the screen, then runs one command a line from standard input
-// (see Host.cs for the commands) and prints the screen after each.
+// (see Host.cs for the commands) and prints the screen after each; when input ends it saves PlayerPrefs, as
+// Unity does on quit.
 using System;
+using UnityEngine;
 
 public static class Program
 {
@@ -14,5 +16,6 @@ public static class Program
             Console.WriteLine("> " + line);
             Console.WriteLine(Host.Command(line));
         }
+        PlayerPrefs.Save();
     }
 }

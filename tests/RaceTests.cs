@@ -136,6 +136,8 @@ public class RaceTests : GameTest
         EnterGarage();
         RaceNow(2);
         RiseSdk.Instance.SetPaid(true);
+        // Nothing in this code shows the level-car panel; the test shows it so the tap can land.
+        Host.Find(Sale + "/LevelCarPanel").SetActive(true);
 
         Do(Sale + " commonClick LevelCar");
         Assert.False(Active(Sale));
