@@ -44,6 +44,7 @@ static class GarageBuilder
         Btn(c, "MainMenu/Btn-Setting", "SETTINGS");
         g.waitMask = Img(c, "WaitMask", false).gameObject;
         Label(c, "WaitMask/Text", "Loading...");
+        g.waitMask.AddComponent<FullScreenMask>();
         g.uiSelectLevel = SelectLevel(c);
         g.uiSelectMatch = SelectMatch(c);
         g.adToolPanel = AdToolPanel(c);
@@ -420,7 +421,7 @@ static class GarageBuilder
         Label(sale.testDrivePanel, "PriceBefore");
         Btn(sale.onlyCarPanel, "OnlyCar", "BUY");
         Btn(sale.testDrivePanel, "TestCar", "BUY");
-        Btn(sale.levelCarPanel, "LevelCar", "BUY");
+        Btn(sale.onlyCarPanel, "LevelCar", "BUY NOW");
         Btn(s, "ads", "FREE TRIAL");
         Btn(s, "Btn-NotBuy", "NO THANKS");
 

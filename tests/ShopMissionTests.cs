@@ -6,7 +6,7 @@ public class ShopMissionTests : GameTest
     public void UnpaidPackChangesNothingAndPaidPackAndVipButtonsAddDiamondsVipAndAdFree()
     {
         EnterGarage();
-        Do("Canvas commonClick vip");
+        Do("Canvas commonClick BtnShop");
         float diamond = LocalDB.diamond;
 
         Do("Canvas/ShopDlg commonClick BuyDiamond12");
@@ -15,13 +15,16 @@ public class ShopMissionTests : GameTest
         Assert.Contains("TrackEvent(FailedBilling, BillingId, 1)", RiseSdk.Instance.Calls);
         Assert.Equal(diamond, LocalDB.diamond);
         Assert.False(LocalDB.hasFreeAd);
-        Assert.Equal("", TextAt("Canvas/ShopDlg/Tabs/Vip/VipLevel"));
 
         RiseSdk.Instance.SetPaid(true);
         Do("Canvas/ShopDlg commonClick BuyDiamond12");
         Assert.Equal(diamond + 12, LocalDB.diamond);
         Assert.True(LocalDB.hasFreeAd);
 
+        Wait(0.5f);
+        Do("escape");
+        Do("Canvas commonClick vip");
+        Assert.Equal("", TextAt("Canvas/ShopDlg/Tabs/Vip/VipLevel"));
         Do("Canvas/ShopDlg commonClick BuyVipNormal");
         Assert.Equal(0, LocalDB.vipLv);
         Assert.Equal("1", TextAt("Canvas/ShopDlg/Tabs/Vip/VipLevel"));
