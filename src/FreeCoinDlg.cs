@@ -38,9 +38,6 @@ public class FreeCoinDlg : BasePopupUI
         }
     }
 
-    /// <summary>
-    /// Closes through GarageScene so its popup state follows.
-    /// </summary>
     public void getFreeMoneySuccess()
     {
         MsgFacade.sendMsg(MsgFacade.MsgType.HideFreeCoinDlg);

@@ -1,9 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Loops its children, laid out cellWidth apart from x 0, over maxIndex entries as its content
-/// scrolls sideways: once the content has moved by a cell, the slot that left one end goes to the
-/// other end with its new real index, and the content moves back by that cell.
+/// Loops its children over maxIndex entries as the list scrolls sideways.
 /// </summary>
 public class GridAndLoop : MonoBehaviour
 {
@@ -21,6 +19,7 @@ public class GridAndLoop : MonoBehaviour
     {
         RectTransform content = (RectTransform)transform;
         int last = content.childCount - 1;
+        // Once the content has moved a whole cell, the slot that left one end goes to the other end.
         while (content.anchoredPosition.x <= -cellWidth)
         {
             firstIndex = (firstIndex + 1) % maxIndex;

@@ -3,8 +3,7 @@ using UnityEngine.UI;
 using XUtils;
 
 /// <summary>
-/// Daily tasks and achievements: a row per mission cloned from missionItem (Name, Progress and a Claim
-/// button whose UIDataCart holds the mission's index).
+/// Daily tasks and achievements, a row each with its reward.
 /// </summary>
 public class MissionDlg : BasePopupUI
 {
@@ -76,9 +75,6 @@ public class MissionDlg : BasePopupUI
         }
     }
 
-    /// <summary>
-    /// Moves the achievement list so the first unclaimed reward's row is at the top.
-    /// </summary>
     public void scrollToRewardItem()
     {
         if (XGlobal.firstAchieveRewardNoGettedIdx >= 0)

@@ -6,9 +6,6 @@ using UnityEngine.UI;
 /// </summary>
 public class ShopDlg : BasePopupUI
 {
-    /// <summary>
-    /// GarageScene casts an int to this, so the order matters.
-    /// </summary>
     public enum ShopTabState
     {
         Diamond,
@@ -16,14 +13,8 @@ public class ShopDlg : BasePopupUI
         CarGift,
     }
 
-    /// <summary>
-    /// One tab per ShopTabState, in its order.
-    /// </summary>
     public GameObject[] tabs;
     public Text vipLevelTxt;
-    /// <summary>
-    /// Car gift offer i is shown while LocalDB.getCarGiftState(i) is true.
-    /// </summary>
     public GameObject[] carGifts;
 
     public override void show(System.Action showCompleteEvent = null)

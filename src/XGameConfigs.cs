@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The game's configuration: cars, upgrade gains and limits, daily tasks and achievements, read
-/// from Resources "Data/GameConfigs" when the class is first used. The match levels come later
-/// from the extra data (XGlobal.parseExtraData). Prices are stored offset by LocalDB.SALT.
+/// Game configuration from Resources "Data/GameConfigs": cars, upgrades, missions and match levels.
 /// </summary>
 public class XGameConfigs
 {
@@ -20,17 +18,11 @@ public class XGameConfigs
         Vip1, Vip2, Vip3, Vip4, Vip5
     }
 
-    /// <summary>
-    /// The order is the index into XGlobal.matchModeInfo.
-    /// </summary>
     public enum MatchType
     {
         Classic, Elimination, OneVsOne, TimeTrail, TestDrive
     }
 
-    /// <summary>
-    /// The order is the index into XGlobal.carRangeImg.
-    /// </summary>
     public enum CarRange
     {
         S, A, B, C, D, None
@@ -66,10 +58,6 @@ public class XGameConfigs
         public float handle;
     }
 
-    /// <summary>
-    /// carRange and standard are set in the scene; the package names and CarModelmg of extra
-    /// (asset bundle) cars come from the extra data.
-    /// </summary>
     [Serializable]
     public class Car
     {
@@ -121,15 +109,9 @@ public class XGameConfigs
         public int playerStartIdx;
         public int unlockStarNum;
         public int lap;
-        /// <summary>
-        /// -1 for any car, else the only car allowed.
-        /// </summary>
-        public int needCarIdx = -1;
+        public int needCarIdx = -1;//-1: any car
         public CarRange needCarRange = CarRange.None;
         public ObstacleAiCarSet[] obstacleAiCars;
-        /// <summary>
-        /// Three time limits, one per star.
-        /// </summary>
         public int[] timeStar = new int[3];
         public Racer[] racers;
     }
@@ -196,9 +178,6 @@ public class XGameConfigs
     public float maxNosSpeed;
     public float maxHandle;
 
-    /// <summary>
-    /// The mode's name as a match row shows it.
-    /// </summary>
     public static string GetMatchTypeName(MatchType type)
     {
         switch (type)
