@@ -241,26 +241,16 @@ public static class Host
     {
         if (a.root != b.root)
             return false;
-        List<Transform> x = Chain(a), y = Chain(b);
-        int i = 0;
-        while (i < x.Count && i < y.Count && x[i] == y[i])
-            i++;
-        if (i == x.Count || i == y.Count)
-            return i < y.Count;
-        Transform p = x[i - 1];
-        for (int k = 0; p.GetChild(k) != y[i]; k++)
-            if (p.GetChild(k) == x[i])
-                return true;
-        return false;
+        List<Transform> order = new List<Transform>();
+        PreOrder(b.root, order);
+        return order.IndexOf(a) < order.IndexOf(b);
     }
 
-    /// <summary>The transforms from the root down to t.</summary>
-    static List<Transform> Chain(Transform t)
+    static void PreOrder(Transform t, List<Transform> order)
     {
-        var chain = new List<Transform>();
-        for (; t != null; t = t.parent)
-            chain.Insert(0, t);
-        return chain;
+        order.Add(t);
+        for (int i = 0; i < t.childCount; i++)
+            PreOrder(t.GetChild(i), order);
     }
 
     static GameObject Descendant(Transform t, string name)
