@@ -137,6 +137,7 @@ public class CarSaleDlg : BaseUI
 
 		if (canBuy)
 		{
+			MsgFacade.sendMsg(MsgFacade.MsgType.UpdateNums);
 			if (buySuccess != null)
 			{
 				buySuccess();

@@ -20,10 +20,12 @@ public class LoginRewardDlg : BasePopupUI
     public override void show(Action showCompleteEvent = null)
     {
         base.show(showCompleteEvent);
+        // A claim moves loginDay on (and a restart wraps 8 to 1), so once claimed today is the day before.
+        int today = LocalDB.hasLoginReward ? LocalDB.loginDay - 1 : (LocalDB.loginDay + 5) % 7;
         for (int i = 0, len = dayItems.Length; i < len; i++)
         {
             dayItems[i].Find("Car").GetComponent<Text>().text = rewardSet[i].carName;
-            dayItems[i].Find("Today").gameObject.SetActive(i == LocalDB.loginDay - 1);
+            dayItems[i].Find("Today").gameObject.SetActive(i == today);
         }
         transform.Find("Claim").gameObject.SetActive(LocalDB.hasLoginReward);
     }

@@ -68,6 +68,7 @@ public class MissionDlg : BasePopupUI
                         vipRate = type == ContentType.Task ? vip.taskReward : vip.achievementReward;
                     }
                     LocalDB.updateGold((int)(mission.rewardGold * (1 + vipRate)));
+                    MsgFacade.sendMsg(MsgFacade.MsgType.UpdateNums);
                     LocalDB.updateMissionRewardGetted(mission.type, type, idx, true);
                     btn.SetActive(false);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// Message hub between the UI parts: sendMsg hands a message to every registered mediator.
@@ -34,8 +35,9 @@ public static class MsgFacade
 
     public static void sendMsg(MsgType msgId, object body = null, Action action = null)
     {
-        // A handler may register or remove mediators; one removed meanwhile gets nothing.
-        MsgMediator[] receivers = mediators.ToArray();
+        // As with Unity's messages, a mediator on an inactive object gets nothing. The receivers are
+        // taken once: one a handler shows waits for the next message, one removed meanwhile gets nothing.
+        MsgMediator[] receivers = mediators.FindAll(m => !(m is MonoBehaviour mb) || mb.gameObject.activeInHierarchy).ToArray();
         for (int i = 0, len = receivers.Length; i < len; i++)
         {
             if (mediators.Contains(receivers[i]))

@@ -107,6 +107,7 @@ public class RaceTests : GameTest
         Wait(1);
 
         Assert.Equal(-905000, LocalDB.gold);
+        Assert.Equal("-905000", TextAt("Canvas/TOP/Gold/Text"));
         Assert.True(LocalDB.isCarUnlocked(3));
         Assert.False(Active(Sale));
         Assert.True(Active("Canvas/Garage/OperateCarList/MenuList"));

@@ -59,6 +59,7 @@ public class SettingsTests : GameTest
         Do("escape");
         Do("Canvas commonClick Btn-AD2");
         Wait(0.5f);
+        Assert.True(Active("Canvas/LoginRewardDlg/Days/Day1/Today"));
         Do("escape");
         Wait(1);
         Assert.False(Active("Canvas/LoginRewardDlg"));

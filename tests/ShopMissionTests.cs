@@ -48,6 +48,7 @@ public class ShopMissionTests : GameTest
         Do("Canvas/MissionDlg commonClick " + task + "Claim");
         Assert.Equal(gold + XGameConfigs.instance.dailyTasks[1].rewardGold, LocalDB.gold);
         Assert.False(Active(task + "Claim"));
+        Assert.Equal("" + LocalDB.gold, TextAt("Canvas/TOP/Gold/Text"));
 
         LocalDB.vipLv = 0;
         Do("Canvas/MissionDlg commonClick Canvas/MissionDlg/Achieve/Content/MissionItem(Clone)[" + achieve + "]/Claim");
