@@ -43,24 +43,6 @@ public class CoreTests : GameTest
     }
 
     [Fact]
-    public void BackInTheGarageAsksNoExitAndBackOnTheMenuDoes()
-    {
-        EnterGarage();
-        RiseSdk.Instance.Calls.Clear();
-        Do("Canvas OnNext");
-        Wait(1);
-        Do("escape");
-        Wait(1);
-        Do("escape");
-        Wait(1);
-
-        Assert.True(Active("Canvas/MainMenu"));
-        Assert.DoesNotContain("OnExit()", RiseSdk.Instance.Calls);
-        Do("escape");
-        Assert.Contains("OnExit()", RiseSdk.Instance.Calls);
-    }
-
-    [Fact]
     public void DelayedActionRunsOnceAtItsTime()
     {
         int runs = 0;

@@ -240,5 +240,8 @@ public class GarageTests : GameTest
         Do("escape");
         Assert.False(Active("Canvas/Garage"));
         Assert.True(Active("Canvas/MainMenu"));
+        Assert.DoesNotContain("OnExit()", RiseSdk.Instance.Calls);
+        Do("escape");
+        Assert.Contains("OnExit()", RiseSdk.Instance.Calls);
     }
 }
