@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Message hub between the UI parts: sendMsg hands a message to every registered mediator.
+/// Message hub between the UI parts: sendMsg hands a message to every registered mediator that is active.
 /// </summary>
 public static class MsgFacade
 {
@@ -37,8 +37,8 @@ public static class MsgFacade
     {
         // As with Unity's messages, a mediator on an inactive object gets nothing. The receivers are
         // taken once: one a handler shows waits for the next message, one removed meanwhile gets nothing.
-        MsgMediator[] receivers = mediators.FindAll(m => !(m is MonoBehaviour mb) || mb.gameObject.activeInHierarchy).ToArray();
-        for (int i = 0, len = receivers.Length; i < len; i++)
+        List<MsgMediator> receivers = mediators.FindAll(m => !(m is MonoBehaviour mb) || mb.gameObject.activeInHierarchy);
+        for (int i = 0, len = receivers.Count; i < len; i++)
         {
             if (mediators.Contains(receivers[i]))
             {
