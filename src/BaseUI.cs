@@ -160,13 +160,12 @@ public class BaseUI : MonoBehaviour
         // The object is deactivated before the callback, so the callback can show this dialog
         // again.
         gameObject.SetActive(false);
+        isShow = false; 
         if (hideEvent != null)
         {
             hideEvent();
             hideEvent = null;
         }
-        // isShow is cleared last, so during hideEvent it is still true.
-        isShow = false; 
     }
 
     public virtual void testShowAnim()

@@ -18,6 +18,7 @@ public class FPS : MonoBehaviour
 
     void Start()
     {
+        trans = transform;
         gameObject.SetActive(false);
     }
 

@@ -1357,7 +1357,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 }
                 else
                 {
-                    uiCarTitle.transform.parent.Find("AB_CarLocked/showUnload_ab_car").GetComponent<RawImage>().color = new Color(0f, 0f, 0f, 200);
+                    uiCarTitle.transform.parent.Find("AB_CarLocked/showUnload_ab_car").GetComponent<RawImage>().color = new Color(0f, 0f, 0f, 200f / 255f);
                     uiCarTitle.transform.parent.Find("AB_CarLocked/showUnload_ab_car").GetComponent<RawImage>().texture = Resources.Load<Texture>("RaceFieldTextures/ABcar");
                 }
             }, 128, 128);

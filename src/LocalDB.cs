@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class LocalDB
 {
@@ -171,9 +172,11 @@ public class LocalDB
         }
         else
         {
-            // The date is stored with DateTime.ToString by updateLoginReward and read back here
-            // with DateTime.Parse, so both use the current culture's date format.
-            DateTime lastLoginDateTime = DateTime.Parse(lastLoginTime);
+            // updateLoginReward stores the date in the invariant culture's format, so a change of
+            // the device's language or region does not change how it reads. A date in any other
+            // format reads as DateTime.MinValue: a login long ago.
+            DateTime lastLoginDateTime;
+            DateTime.TryParse(lastLoginTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastLoginDateTime);
 
 
             // A later calendar year always grants a reward and restarts the 7-day login cycle.
@@ -220,7 +223,7 @@ public class LocalDB
         hasFreeAd = LocalDB.intToBool(PlayerPrefs.GetInt(FREE_AD, 0));        
 
         camMode = PlayerPrefs.GetInt(CAMERA_MODE, 0);
-        totalBestScore = PlayerPrefs.GetInt(TOTAL_BEST_SCORE, 0);
+        totalBestScore = PlayerPrefs.GetInt(TOTAL_BEST_SCORE, totalBestScore);
         // Null default means no local rank data has been stored yet.
         localRankData = PlayerPrefs.GetString(RANK_DATA, null);
         freeRepairCount = PlayerPrefs.GetInt(FREE_REPAIR_COUNT, 0);
@@ -934,7 +937,7 @@ public class LocalDB
         {
             loginDay++;
             PlayerPrefs.SetInt(LOGIN_DAY, loginDay);
-            PlayerPrefs.SetString(LOGIN_DATE, System.DateTime.Today.ToString());
+            PlayerPrefs.SetString(LOGIN_DATE, System.DateTime.Today.ToString(CultureInfo.InvariantCulture));
 
         }
     }
@@ -1100,7 +1103,7 @@ public class LocalDB
     /// </summary>
     public static long getFirstStartTime()
     {
-        return long.Parse(PlayerPrefs.GetString(FIRST_START_TIME, "-1"));
+        return long.Parse(PlayerPrefs.GetString(FIRST_START_TIME, "-1"), CultureInfo.InvariantCulture);
     }
     #endregion
 

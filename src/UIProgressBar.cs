@@ -101,6 +101,10 @@ public class UIProgressBar : MonoBehaviour
     {
         progValue = Mathf.Clamp(value, 0, maxValue_);
         progSize = valueToSize(progValue);
+        if (co != null)
+        {
+            StopCoroutine(co);
+        }
         valueTransform.sizeDelta = new Vector2(progSize, valueTransform.sizeDelta.y);
 
         // Above 50% the bar is green, above 30% orange, otherwise red; only the non-tween path

@@ -65,6 +65,7 @@ public class LocalDBTests : GameTest
         Assert.Equal(80, LocalDB.getLevelBestTime(0, 0));
         LocalDB.updateLevelBestTime(0, 0, 70);
         Assert.Equal(70, LocalDB.getLevelBestTime(0, 0));
+        Assert.Equal(70000, LocalDB.totalBestScore);
 
         XGlobal.instance.curCfgMatch = matches[1];
         Assert.Equal(XGameConfigs.MatchType.Elimination, matches[1].type);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -47,11 +48,21 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
-    public void ClaimClosesTheDailyRewardUntilTomorrow()
+    public void ClaimClosesTheDailyRewardUntilTomorrowInAnyLanguage()
     {
-        EnterGarageUnclaimed();
-        Assert.True(Active("Canvas/LoginRewardDlg/Days/Day1/Today"));
-        Do("Canvas/LoginRewardDlg commonClick Claim");
+        CultureInfo language = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+        try
+        {
+            Host.Start(dataPath);
+            EnterGarageUnclaimed();
+            Assert.True(Active("Canvas/LoginRewardDlg/Days/Day1/Today"));
+            Do("Canvas/LoginRewardDlg commonClick Claim");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = language;
+        }
         Assert.False(Active("Canvas/LoginRewardDlg"));
         Assert.Equal(2, LocalDB.loginDay);
 

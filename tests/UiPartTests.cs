@@ -133,6 +133,19 @@ public class UiPartTests : GameTest
     }
 
     [Fact]
+    public void TheFpsPanelHidesAtStartAndDrawsWhenShown()
+    {
+        GameObject panel = new GameObject("FPS");
+        panel.AddComponent<FPS>();
+        EngineHost.RunFrames(1);
+        Assert.False(panel.activeSelf);
+
+        panel.SetActive(true);
+        EngineHost.RunFrames(1);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void ProgressBarColourFollowsTheShareAndValueTweensTheFillWidth()
     {
         EnterGarage();

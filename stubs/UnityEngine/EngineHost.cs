@@ -1,6 +1,6 @@
 // Part of the plain stand-in for the Unity engine (UnityEngine), used because Unity cannot run here.
 // EngineHost plays Unity's part for the host (example/) and the tests: scene builders and loads,
-// the frame loop, the MonoBehaviour lifecycle (Awake, OnEnable, Start, Update..., OnDisable,
+// the frame loop, the MonoBehaviour lifecycle (Awake, OnEnable, Start, Update..., OnGUI, OnDisable,
 // OnDestroy), Destroy at the end of the frame, key presses, and resetting all static state.
 // Exceptions thrown by scripts are logged to stderr and kept in Errors; the loop goes on.
 using System;
@@ -96,6 +96,7 @@ namespace UnityEngine
             Each("Update");
             Coroutines.ResumeAfterUpdate();
             Each("LateUpdate");
+            Each("OnGUI");
             for (int i = 0; i < s_DestroyQueue.Count;)
             {
                 var (obj, time) = s_DestroyQueue[i];

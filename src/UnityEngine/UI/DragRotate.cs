@@ -175,6 +175,8 @@ public class DragRotate : MonoBehaviour {
         rigid.angularVelocity = Vector3.zero;
         // Baseline so the first Drag sample measures the time since the drag began.
         lastDragTime = Time.time;
+        // Only this drag's samples make its release speed.
+        lastAngularSpeeds = new CircleQueue<float>(5);
     }
 
     public void Drag(BaseEventData eventData) {
