@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using LitJson;
 
 /// <summary>
 /// Asset bundle cars: their settings from the extra data and their bundles from the SD card.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using LitJsonX;
+using LitJson;
 using System.IO;
 using System;
 using System.Text.RegularExpressions;
