@@ -170,7 +170,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
 
     public static void getNameAction(bool state, string nameData)
     {
-        if (state && LocalDB.getDriverName().Equals("NoneYsk"))
+        if (state && LocalDB.getDriverName().Equals(XGlobal.XReadOnly.DEFAULT_PLAYER_NAME))
         {
             LocalDB.updateDriverName(nameData);
         } 
@@ -214,7 +214,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
 
         // 初始化车辆参数条最大值
         uiTopSpd.MaxValue = XGameConfigs.instance.maxTopSpeed;
-        uiAcc.MaxValue = 1 / XGameConfigs.instance.maxAcc * 27.78f;
+        uiAcc.MaxValue = 1 / XGameConfigs.instance.maxAcc * XGlobal.XReadOnly.KMH2Acc;
         uiNosSpd.MaxValue = XGameConfigs.instance.maxNosSpeed;
         uiHandle.MaxValue = XGameConfigs.instance.maxHandle;
         updateNums();
@@ -405,7 +405,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
                         firstIdx = i;
                     }
 
-                    if (LocalDB.isCarUnlocked(i) && LocalDB.getCarStartMaintainTime(i) <= 0 && LocalDB.getCarReducedMaintainNum(i) < 100)
+                    if (LocalDB.isCarUnlocked(i) && LocalDB.getCarStartMaintainTime(i) <= 0 && LocalDB.getCarReducedMaintainNum(i) < XGlobal.XReadOnly.MAX_MAINTAIN_NUM)
                     {
                         tempIdx = i;
                         break;
@@ -413,7 +413,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 }
             }
 
-            bool maintain = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) >= 100;
+            bool maintain = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
             bool isresting = LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx) > 0;
 
             // 优先挑选现在上车
@@ -432,7 +432,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
             }
         }
 
-        bool maintain2 = LocalDB.getCarReducedMaintainNum(idx) >= 100;
+        bool maintain2 = LocalDB.getCarReducedMaintainNum(idx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
         bool isresting2 = LocalDB.getCarStartMaintainTime(idx) > 0;
         if (LocalDB.isCarUnlocked(idx) && !maintain2 && !isresting2)
         {
@@ -835,7 +835,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
                         {
                             setPopupState(PopupState.LoginReward);
 
-                            if (LocalDB.getDriverName().Equals("NoneYsk"))
+                            if (LocalDB.getDriverName().Equals(XGlobal.XReadOnly.DEFAULT_PLAYER_NAME))
                             {
                                 loginRewardDlg.setHideEvent(() =>
                                 {
@@ -896,7 +896,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 this.gameObject.SetActive(false);
                 if (LocalDB.hasForceGuide)
                 {
-                    UILoading.LoadGameLevel("LV1_01_City_Help");
+                    UILoading.LoadGameLevel(XGlobal.XReadOnly.GUIDE_SCENE);
                 }
                 else
                 {
@@ -1167,7 +1167,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
         uiTopSpd.Value = data.TopSpeed;
         uiTopSpd.transform.Find("Text-Num").GetComponent<Text>().text = data.TopSpeed.ToString() + "km/h";
 
-        uiAcc.Value = 1 / data.Acc * 27.78f;
+        uiAcc.Value = 1 / data.Acc * XGlobal.XReadOnly.KMH2Acc;
         uiAcc.transform.Find("Text-Num").GetComponent<Text>().text = data.Acc.ToString() + "s";
 
         uiNosSpd.Value = data.NosSpeed;
@@ -1337,7 +1337,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
             else
             {
                 maintainTimerDlg.hide();
-                bool maintainFix = LocalDB.getCarReducedMaintainNum(idx) >= 100;
+                bool maintainFix = LocalDB.getCarReducedMaintainNum(idx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
                 uiOperateMenu.transform.Find("Btn-Next").gameObject.SetActive(!maintainFix);
                 uiOperateMenu.transform.Find("NeedsMaintain").gameObject.SetActive(maintainFix);
             }
@@ -1925,7 +1925,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
         if (carUnlockEffect != null)
         {
             Tools.Instantiate(carUnlockEffect, carRoot,
-                new Vector3(0, 0, 0), Quaternion.identity, new Vector3(1, 1, 1));
+                Vector3.zero, Quaternion.identity, Vector3.one);
         }
     }
 

@@ -531,7 +531,7 @@ public class LocalDB
     {
         if (addNum > 0)
         {
-            TipManager.showTip(TipManager.TipMode.Normal, "Get {tmp} Coins".Replace("{tmp}", addNum.ToString()));
+            TipManager.showTip(TipManager.TipMode.Normal, XGlobal.XReadOnly.GET_COIN_TIP.Replace("{tmp}", addNum.ToString()));
         }
         gold = gold + addNum;
         if (gold < SALT)
@@ -549,7 +549,7 @@ public class LocalDB
     {
         if (addNum > 0)
         {
-            TipManager.showTip(TipManager.TipMode.Normal, "Get {tmp} Diamonds".Replace("{tmp}", addNum.ToString()));
+            TipManager.showTip(TipManager.TipMode.Normal, XGlobal.XReadOnly.GET_DIAMOND_TIP.Replace("{tmp}", addNum.ToString()));
         }
         diamond = diamond + addNum;
         if (diamond < SALT)
@@ -837,9 +837,9 @@ public class LocalDB
             reducedMaintainNum = 0;
             PlayerPrefs.SetFloat(CAR_MAINTAIN_START_TIME + XGameConfigs.instance.cars[carIdx].name, 0);
         }
-        else if(reducedMaintainNum > 100)
+        else if(reducedMaintainNum > XGlobal.XReadOnly.MAX_MAINTAIN_NUM)
         {
-            reducedMaintainNum = 100;
+            reducedMaintainNum = XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
         }
 
         PlayerPrefs.SetInt(CAR_MAINTAIN_NUM + XGameConfigs.instance.cars[carIdx].name, reducedMaintainNum);
@@ -951,7 +951,7 @@ public class LocalDB
 
     public static string getDriverName()
     {
-        return PlayerPrefs.GetString(DRIVER_NAME, "NoneYsk");
+        return PlayerPrefs.GetString(DRIVER_NAME, XGlobal.XReadOnly.DEFAULT_PLAYER_NAME);
     }
     #endregion
 
@@ -1487,7 +1487,7 @@ public class LocalDB
     /// </summary>
     public static bool IsAbfileExit(int levelIdx)
     {
-        string path = "/storage/emulated/0/.android/.xxracingzz/";
+        string path = XGlobal.XReadOnly.SD_card_ABPath;
         string tmp = XGameConfigs.instance.matchLevels[levelIdx].matches[0].scene;
         string abpath = path + tmp + "/AssetBundles/Android/Android";
      
@@ -1553,7 +1553,7 @@ public class LocalDB
 
     public static bool IsAbfileNewVersionExit(int levelIdx, string obj_Version)
     {
-        string path = "/storage/emulated/0/.android/.xxracingzz/";
+        string path = XGlobal.XReadOnly.SD_card_ABPath;
         string tmp = XGameConfigs.instance.matchLevels[levelIdx].matches[0].scene;
         // The versioned bundle name joins the lowercased scene name, "race_scenes_" and the
         // version text. For example, scene "City" with version "3" looks for "cityrace_scenes_3".
@@ -1599,7 +1599,7 @@ public class LocalDB
         // A missing car bundle resets that car's download flag to false. This mirrors how
         // IsAbfileExit treats levels.
         string ucarname = string.Empty;
-        string path = "/storage/emulated/0/.android/.xxracingzz/";
+        string path = XGlobal.XReadOnly.SD_card_ABPath;
         ucarname = path + XGameConfigs.instance.cars[index].abpkgName;
         if (File.Exists(ucarname))
         {
@@ -1625,7 +1625,7 @@ public class LocalDB
     public static bool IsOpenednotherApp_abcar(int index)
     {
         string ucarname = string.Empty;
-        string path = "/storage/emulated/0/.android/.xxracingzz/";
+        string path = XGlobal.XReadOnly.SD_card_ABPath;
        
         ucarname = path + XGameConfigs.instance.cars[index].abpkgName;
 

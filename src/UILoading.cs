@@ -86,7 +86,7 @@ public class UILoading : MonoBehaviour
     {
         // taped blocks a second tap from starting the race twice, and the Garage check stops a tap
         // from starting a race there.
-        if (!taped && loadingComplete && Application.loadedLevelName != "Garage")
+        if (!taped && loadingComplete && Application.loadedLevelName != XGlobal.XReadOnly.GARAGE_SCENE_NAME)
         {
             taped = true;
 
@@ -157,7 +157,7 @@ public class UILoading : MonoBehaviour
 
 	private IEnumerator CoLoadLevel_Garage(string levelName)
 	{
-		if (levelName == "Garage")
+		if (levelName == XGlobal.XReadOnly.GARAGE_SCENE_NAME)
 		{
 			TouchTxt.gameObject.SetActive(false);
 		}
