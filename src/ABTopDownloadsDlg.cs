@@ -134,8 +134,7 @@ public class ABTopDownloadsDlg: BasePopupUI
     /// </summary>
     void SetItemInfo(ContentType type,Transform parent)
     {
-        ABDownloadsItem item = null;
-        item = Instantiate(originItem);
+        ABDownloadsItem item = Instantiate(originItem);
         item.transform.SetParent(parent);
         item.transform.localScale = Vector3.one;
         item.transform.localRotation = Quaternion.identity;
@@ -199,9 +198,7 @@ public class ABTopDownloadsDlg: BasePopupUI
                 {
                     if (ablevelItems[i].abRes.HotNum < ablevelItems[j].abRes.HotNum)
                     {
-                        XGameConfigs.ABDownLoadInfo abRes = new XGameConfigs.ABDownLoadInfo();
-
-                        abRes = ablevelItems[i].abRes;
+                        XGameConfigs.ABDownLoadInfo abRes = ablevelItems[i].abRes;
                         ablevelItems[i].abRes = ablevelItems[j].abRes;
                         ablevelItems[j].abRes = abRes;
                     }
@@ -220,9 +217,7 @@ public class ABTopDownloadsDlg: BasePopupUI
                 {
                     if (abcarItems[i].abRes.HotNum < abcarItems[j].abRes.HotNum)
                     {
-                        XGameConfigs.ABDownLoadInfo abRes = new XGameConfigs.ABDownLoadInfo();
-
-                        abRes = abcarItems[i].abRes;
+                        XGameConfigs.ABDownLoadInfo abRes = abcarItems[i].abRes;
                         abcarItems[i].abRes = abcarItems[j].abRes;
                         abcarItems[j].abRes = abRes;
                     }

@@ -22,16 +22,15 @@ public class CDKeyDlg : BasePopupUI
                         return;
                     }
 
-                    GameObject tmp = btn;
                     // The button is disabled for 1 second to block repeated submits; the null
                     // check covers the button being destroyed in the meantime.
-                    tmp.GetComponent<Button>().interactable = false;
+                    btn.GetComponent<Button>().interactable = false;
 
                     DelayInvoke.delayDo(() =>
                         {
-                            if (tmp != null)
+                            if (btn != null)
                             {
-                                tmp.GetComponent<Button>().interactable = true;
+                                btn.GetComponent<Button>().interactable = true;
                             }
                         }, 1);
 

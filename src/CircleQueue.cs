@@ -99,7 +99,7 @@ public class CircleQueue<T>
             return data.Length - 1;
         }
 
-        return (idx = idx - 1);
+        return idx - 1;
     }
 
     public override string ToString()

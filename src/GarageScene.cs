@@ -866,8 +866,8 @@ public class GarageScene : MonoBehaviour, MsgMediator
                             {
                                 XGlobal.instance.checkMissionProgress();
 
-                                RiseSdk.Instance.TrackEvent("PlayerState", "Gold/1000", ("" + (int)((LocalDB.gold / 1000))).ToString());
-                                RiseSdk.Instance.TrackEvent("PlayerState", "Diamond/10", ("" + (int)((LocalDB.diamond / 10))).ToString());
+                                RiseSdk.Instance.TrackEvent("PlayerState", "Gold/1000", "" + (int)(LocalDB.gold / 1000));
+                                RiseSdk.Instance.TrackEvent("PlayerState", "Diamond/10", "" + (int)(LocalDB.diamond / 10));
                                 RiseSdk.Instance.TrackEvent("PlayerState", "VipLevel", LocalDB.vipLv.ToString());
                                 RiseSdk.Instance.TrackEvent("PlayerState", "TotalCar", 
                                                 LocalDB.getMissionProgress(XGameConfigs.MissionType.TotalCar, MissionDlg.ContentType.Achieve, XGlobal.instance.getAchieveMissionTypeIdx(XGameConfigs.MissionType.TotalCar)).ToString());
@@ -1244,10 +1244,8 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 else if (tweenMove)
                 {
                     carTweening = true;
-                    Vector3 lastPos = new Vector3();
-                    Vector3 nowPos = new Vector3();
-                    lastPos = lastCarTrans.position;
-                    nowPos = newCarTrans.position;
+                    Vector3 lastPos = lastCarTrans.position;
+                    Vector3 nowPos = newCarTrans.position;
                     if (leftBtn)
                     {
                         lastPos.x += 15;
@@ -1394,10 +1392,8 @@ public class GarageScene : MonoBehaviour, MsgMediator
                 else if (tweenMove)
                 {
                     carTweening = true;
-                    Vector3 lastPos = new Vector3();
-                    Vector3 nowPos = new Vector3();
-                    lastPos = lastCarTrans.position;
-                    nowPos = newCarTrans.position;
+                    Vector3 lastPos = lastCarTrans.position;
+                    Vector3 nowPos = newCarTrans.position;
                     if (leftBtn)
                     {
                         lastPos.x += 15;

@@ -234,7 +234,7 @@ public class LocalDB
         lastPlayBigLv = PlayerPrefs.GetInt(LAST_PLAY_BIG_LV, 0);
 
         // VERSION_CODE 0 or missing means a newly updated version. See updateNewUpdatedVersion.
-        isNewUpdatedVersion = PlayerPrefs.GetInt(VERSION_CODE, 0) == 0 ? true : false;
+        isNewUpdatedVersion = PlayerPrefs.GetInt(VERSION_CODE, 0) == 0;
 
         // The cloud sign-in runs 4 seconds after init. The notice and sale checks run 2 seconds
         // after that.
@@ -299,7 +299,7 @@ public class LocalDB
 
     public static void updateSoundVol(float vol)
     {
-        soundVolume = LocalDB.soundVolume = vol;
+        soundVolume = vol;
         if (vol < 0.05)
         {
             soundOn = false;
@@ -1338,7 +1338,7 @@ public class LocalDB
             if (version > getExtraDataVersion())
             {
                 extraData = serverData;
-                updateExtraDataVersion((int)version);
+                updateExtraDataVersion(version);
                 PlayerPrefs.SetString(GAME_EXTRA_DATA, serverData);
             }
             // The callback receives the payload that arrived, even when its version was not newer

@@ -31,7 +31,7 @@ public class UICommentBoard : MonoBehaviour {
         Vector2 endPos;
         RectTransform canvasTransform = canvas.transform as RectTransform;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasTransform, screenPos, mainCamera, out endPos);
-        RectTransform endRectTransform = (lineEnd).transform as RectTransform;
+        RectTransform endRectTransform = lineEnd as RectTransform;
         endRectTransform.localPosition = endPos;
 
         lineRenderer.SetPosition(0, lineStart.position);

@@ -90,8 +90,7 @@ public class UILoading : MonoBehaviour
         {
             taped = true;
 
-            var m = FindObjectOfType<RaceScene>();
-            m.StartRacing();
+            FindObjectOfType<RaceScene>().StartRacing();
             gameObject.SetActive(false);
             if (LocalDB.isHightQuality())
             {
@@ -226,7 +225,7 @@ public class UILoading : MonoBehaviour
 				player = playerList[i];
 				if (i < countRacer)
 				{
-					curCfg = XGameConfigs.instance.cars[(int)all[i].carIndex];
+					curCfg = XGameConfigs.instance.cars[all[i].carIndex];
 					player.gameObject.SetActive(true);
 					player.Find("Car").GetComponent<Text>().text = curCfg.name;
 

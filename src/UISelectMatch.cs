@@ -188,8 +188,7 @@ public class UISelectMatch : BaseUI
 		trans.Find ("Panel/Btn-RaceNow").GetComponent<Image> ().material.shader = Shader.Find ("UI/Default Grey");
 
 		Tools.DestroyChildren (uiMatchItemRoot);
-		List<XGameConfigs.MatchLevel> cfgMatchLevels = XGameConfigs.instance.matchLevels;
-		XGameConfigs.MatchLevel cfgMatches = cfgMatchLevels [XGlobal.curBigLv];
+		XGameConfigs.MatchLevel cfgMatches = XGameConfigs.instance.matchLevels [XGlobal.curBigLv];
 		// Each match is worth up to 3 stars, e.g. 5 matches show "n/15".
 		trans.Find("Title/BG/Lab-StarCount").GetComponent<Text>().text = LocalDB.getBigLevelStar(XGlobal.curBigLv) + "/" + (cfgMatches.matches.Length * 3);
 		uiLevelName.text = cfgMatches.name;
@@ -238,7 +237,7 @@ public class UISelectMatch : BaseUI
 					// Scrolls so the selected row sits about one and a half rows below the top,
 					// clamped at 0. E.g. index 4, 10 matches and a height of 1000 give 100 * 2.5 =
 					// 250.
-					float y = ((float) selectedItem.index) - 1.5F;
+					float y = selectedItem.index - 1.5F;
 					if(y < 0F){
 						y = 0F;
 					}
