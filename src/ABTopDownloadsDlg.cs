@@ -94,19 +94,19 @@ public class ABTopDownloadsDlg: BasePopupUI
                 presents = new XGameConfigs.ABDownLoadInfo[abcarNum];
                 // This can return null when fewer flagged cars exist than abcarNum, and the
                 // indexing below would then throw.
-                List<int> num =GetABcarIndex();
+                List<int> abcarIdxes =GetABcarIndex();
                 for (int j = 0, n = presents.Length; j < n; j++)
                 {
-                    // SetItemInfo appends to abcarItems, so abcarItems[j] is the item just created
+                    // CreateItem appends to abcarItems, so abcarItems[j] is the item just created
                     // only when the list started empty.
-                    SetItemInfo(type, abcarPanel);
-                    abcarItems[j].abRes.abName = XGameConfigs.instance.cars[num[j]].name;
-                    abcarItems[j].abRes.HotNum = XGameConfigs.instance.cars[num[j]].HotNum;
+                    CreateItem(type, abcarPanel);
+                    abcarItems[j].abRes.abName = XGameConfigs.instance.cars[abcarIdxes[j]].name;
+                    abcarItems[j].abRes.HotNum = XGameConfigs.instance.cars[abcarIdxes[j]].HotNum;
                     abcarItems[j].abRes.type = XGameConfigs.ABType.abcar;
-                    abcarItems[j].abRes.IsLoaded = RiseSdk.Instance.HasApp(XGameConfigs.instance.cars[num[j]].otherpkgName);
+                    abcarItems[j].abRes.IsLoaded = RiseSdk.Instance.HasApp(XGameConfigs.instance.cars[abcarIdxes[j]].otherpkgName);
                     // Index is provisional; SetOrderHotNum renumbers it after sorting.
                     abcarItems[j].abRes.index = j + 1;
-                    abcarItems[j].abRes.subpkgName = XGameConfigs.instance.cars[num[j]].otherpkgName;
+                    abcarItems[j].abRes.subpkgName = XGameConfigs.instance.cars[abcarIdxes[j]].otherpkgName;
                 }
             }
             else
@@ -115,7 +115,7 @@ public class ABTopDownloadsDlg: BasePopupUI
                 presents = new XGameConfigs.ABDownLoadInfo[abLevelNum];
                 for (int j = 0, n = presents.Length; j < n; j++)
                 {
-                    SetItemInfo(type, ablevelPanel);
+                    CreateItem(type, ablevelPanel);
                     ablevelItems[j].abRes.abName = XGameConfigs.instance.matchLevels[j + 1].name;
                     ablevelItems[j].abRes.HotNum = XGameConfigs.instance.matchLevels[j + 1].HotNum;
                     ablevelItems[j].abRes.type = XGameConfigs.ABType.ablevel;
@@ -132,7 +132,7 @@ public class ABTopDownloadsDlg: BasePopupUI
     /// Clones the template under the given panel and resets scale, rotation and z, since
     /// reparenting keeps world values.
     /// </summary>
-    void SetItemInfo(ContentType type,Transform parent)
+    void CreateItem(ContentType type,Transform parent)
     {
         ABDownloadsItem item = Instantiate(originItem);
         item.transform.SetParent(parent);
@@ -157,14 +157,14 @@ public class ABTopDownloadsDlg: BasePopupUI
     List<int> GetABcarIndex()
     {
         List<int> abcar = new List<int>();
-        int carnNum = XGameConfigs.instance.cars.Count - DefaultCarNum;
+        int abcarNum = XGameConfigs.instance.cars.Count - DefaultCarNum;
         for (int i = 0; i < XGameConfigs.instance.cars.Count; ++i)
         {
             if (XGameConfigs.instance.cars[i].IsabCar == true)
             {
                 abcar.Add(i);
             }
-            if (abcar.Count == carnNum)
+            if (abcar.Count == abcarNum)
             {
                 return abcar;
             }

@@ -19,9 +19,9 @@ public class CarLightRay : MonoBehaviour
         // The beam yaws about its local up axis to face the camera; the vertical component is
         // removed.
         Vector3 targetDir = mainCam.transform.position - transform.position;
-        Vector3 _targetDir = transform.InverseTransformDirection(targetDir);
-        _targetDir.y = 0;
-        targetDir = transform.TransformDirection(_targetDir);
+        Vector3 localDir = transform.InverseTransformDirection(targetDir);
+        localDir.y = 0;
+        targetDir = transform.TransformDirection(localDir);
 
         transform.rotation = Quaternion.FromToRotation(transform.forward, targetDir) * transform.rotation;
     }

@@ -12,7 +12,7 @@ public class FPS : MonoBehaviour
     private float accum   = 0;
     private int   frames  = 0;
     private float timeleft;
-    private string s = " ";
+    private string fpsText = " ";
 
     private const uint MB = 1024 * 1024;
 
@@ -33,10 +33,10 @@ public class FPS : MonoBehaviour
         if( timeleft <= 0.0 )
         {
             float fps = accum / frames;
-            string format = System.String.Format ("{0:F2}", fps);
+            string text = System.String.Format ("{0:F2}", fps);
             // Integer division truncates the heap size to whole megabytes.
-            format += " / " + Profiler.usedHeapSize/MB + "MB";
-            s = format;
+            text += " / " + Profiler.usedHeapSize/MB + "MB";
+            fpsText = text;
 
             timeleft = updateInterval;
             accum = 0.0F;
@@ -46,7 +46,7 @@ public class FPS : MonoBehaviour
 
     void OnGUI()
     {
-        if(GUI.Button(new Rect(trans.position.x * scaleX, trans.position.y * scaleY, 90 * scaleX, 35 * scaleY), s)) {
+        if(GUI.Button(new Rect(trans.position.x * scaleX, trans.position.y * scaleY, 90 * scaleX, 35 * scaleY), fpsText)) {
         } else if(GUI.Button(new Rect((trans.position.x + 90) * scaleX, trans.position.y * scaleY, 35 * scaleX, 35 * scaleY), "30")) {
             Application.targetFrameRate = 30;
         } else if(GUI.Button(new Rect((trans.position.x + 90 + 35) * scaleX, trans.position.y * scaleY, 35 * scaleX, 35 * scaleY), "60")) {

@@ -391,7 +391,7 @@ public class GarageScene : MonoBehaviour, MsgMediator
             // 档次索引最小值
             int firstIdx = carCfgs.Count;
             // 第一辆符合该级别的已解锁的车辆
-            int tempIdx = -1;
+            int readyCarIdx = -1;
             for (int i = carCfgs.Count - 1; i >= 0; i--)
             {
                 if (carCfgs[i].carRangeId == match.needCarRange)
@@ -407,23 +407,23 @@ public class GarageScene : MonoBehaviour, MsgMediator
 
                     if (LocalDB.isCarUnlocked(i) && LocalDB.getCarStartMaintainTime(i) <= 0 && LocalDB.getCarReducedMaintainNum(i) < XGlobal.XReadOnly.MAX_MAINTAIN_NUM)
                     {
-                        tempIdx = i;
+                        readyCarIdx = i;
                         break;
                     }
                 }
             }
 
-            bool maintain = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
-            bool isresting = LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx) > 0;
+            bool curCarNeedsMaintain = LocalDB.getCarReducedMaintainNum(LocalDB.curCarIdx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
+            bool curCarResting = LocalDB.getCarStartMaintainTime(LocalDB.curCarIdx) > 0;
 
             // 优先挑选现在上车
-            if (XGameConfigs.instance.cars[LocalDB.curCarIdx].carRangeId == match.needCarRange && !maintain && !isresting)
+            if (XGameConfigs.instance.cars[LocalDB.curCarIdx].carRangeId == match.needCarRange && !curCarNeedsMaintain && !curCarResting)
             {
                 idx = LocalDB.curCarIdx;
             }
-            else if (tempIdx >= 0)
+            else if (readyCarIdx >= 0)
             {
-                idx = tempIdx;
+                idx = readyCarIdx;
             }
             else
             {
@@ -432,9 +432,9 @@ public class GarageScene : MonoBehaviour, MsgMediator
             }
         }
 
-        bool maintain2 = LocalDB.getCarReducedMaintainNum(idx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
-        bool isresting2 = LocalDB.getCarStartMaintainTime(idx) > 0;
-        if (LocalDB.isCarUnlocked(idx) && !maintain2 && !isresting2)
+        bool needsMaintain = LocalDB.getCarReducedMaintainNum(idx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
+        bool isResting = LocalDB.getCarStartMaintainTime(idx) > 0;
+        if (LocalDB.isCarUnlocked(idx) && !needsMaintain && !isResting)
         {
             LocalDB.updateCurCarIdx(idx);
         }
@@ -1218,9 +1218,9 @@ public class GarageScene : MonoBehaviour, MsgMediator
         Vector3 finalPos = newCarTrans.position;
 
         //AB
-        bool bAb = LocalDB.GetAB_car(XGameConfigs.instance.cars[idx].name);//存储刷新是否下载过
+        bool abDownloaded = LocalDB.GetAB_car(XGameConfigs.instance.cars[idx].name);//存储刷新是否下载过
         bool car_IsabCar = XGameConfigs.instance.cars[idx].IsabCar;//判断当前车辆是否是AB包车
-        if ((!car_IsabCar) || bAb)//不是AB包车 or AB包车并且下载过
+        if ((!car_IsabCar) || abDownloaded)//不是AB包车 or AB包车并且下载过
         {
             uiCarTitle.transform.parent.Find("AB_CarLocked").gameObject.SetActive(false);
 
@@ -1306,10 +1306,10 @@ public class GarageScene : MonoBehaviour, MsgMediator
             if (unlocked)
             {
                 LocalDB.updateCurCarIdx(idx);
-                int lastColorIdx = getColorIdx(cfg.color);
-                if (!LocalDB.isCarStateUnlocked(idx, lastColorIdx, LocalDB.UpStateCar.COLOR))
+                int defaultColorIdx = getColorIdx(cfg.color);
+                if (!LocalDB.isCarStateUnlocked(idx, defaultColorIdx, LocalDB.UpStateCar.COLOR))
                 {
-                    LocalDB.updateCarStateUnlocked(idx, lastColorIdx, true, LocalDB.UpStateCar.COLOR);   // 恢复默认颜色的解锁状态
+                    LocalDB.updateCarStateUnlocked(idx, defaultColorIdx, true, LocalDB.UpStateCar.COLOR);   // 恢复默认颜色的解锁状态
                 }
             }
             else
@@ -1335,9 +1335,9 @@ public class GarageScene : MonoBehaviour, MsgMediator
             else
             {
                 maintainTimerDlg.hide();
-                bool maintainFix = LocalDB.getCarReducedMaintainNum(idx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
-                uiOperateMenu.transform.Find("Btn-Next").gameObject.SetActive(!maintainFix);
-                uiOperateMenu.transform.Find("NeedsMaintain").gameObject.SetActive(maintainFix);
+                bool needsMaintain = LocalDB.getCarReducedMaintainNum(idx) >= XGlobal.XReadOnly.MAX_MAINTAIN_NUM;
+                uiOperateMenu.transform.Find("Btn-Next").gameObject.SetActive(!needsMaintain);
+                uiOperateMenu.transform.Find("NeedsMaintain").gameObject.SetActive(needsMaintain);
             }
 
             uiOperateMenu.transform.Find("MenuList/Btn-Maintain/New").gameObject.SetActive(LocalDB.getCarReducedMaintainNum(idx) >= 50);

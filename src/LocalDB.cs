@@ -637,7 +637,7 @@ public class LocalDB
     /// Stores which colour, tail or wheel option is currently applied to a car, keyed by car name.
     /// Negative car indices are ignored.
     /// </summary>
-    public static void updateCarCurSTATE(int carIdx, int Idx,UpStateCar upstate)
+    public static void updateCarCurSTATE(int carIdx, int stateIdx,UpStateCar upstate)
     {
         if(carIdx<0)
         {
@@ -645,16 +645,16 @@ public class LocalDB
         }
         if(upstate==UpStateCar.COLOR)
         {
-            PlayerPrefs.SetInt(Car_CUR_UP_STATE_COLOR + XGameConfigs.instance.cars[carIdx].name, Idx);
+            PlayerPrefs.SetInt(Car_CUR_UP_STATE_COLOR + XGameConfigs.instance.cars[carIdx].name, stateIdx);
          
         }
         else if(upstate==UpStateCar.TAIL)
         {
-            PlayerPrefs.SetInt(Car_CUR_UP_STATE_TAIL + XGameConfigs.instance.cars[carIdx].name, Idx);
+            PlayerPrefs.SetInt(Car_CUR_UP_STATE_TAIL + XGameConfigs.instance.cars[carIdx].name, stateIdx);
         }
         else if (upstate == UpStateCar.WHEEL)
         {
-            PlayerPrefs.SetInt(Car_CUR_UP_STATE_WHEEL + XGameConfigs.instance.cars[carIdx].name, Idx);
+            PlayerPrefs.SetInt(Car_CUR_UP_STATE_WHEEL + XGameConfigs.instance.cars[carIdx].name, stateIdx);
         }
     }
 
@@ -1488,8 +1488,8 @@ public class LocalDB
     public static bool IsAbfileExit(int levelIdx)
     {
         string path = XGlobal.XReadOnly.SD_card_ABPath;
-        string tmp = XGameConfigs.instance.matchLevels[levelIdx].matches[0].scene;
-        string abpath = path + tmp + "/AssetBundles/Android/Android";
+        string sceneName = XGameConfigs.instance.matchLevels[levelIdx].matches[0].scene;
+        string abpath = path + sceneName + "/AssetBundles/Android/Android";
      
         if(File.Exists(abpath))
         {
@@ -1515,12 +1515,12 @@ public class LocalDB
         if (getCurLevelstate(levelIdx))
         {
             int curcheckstate = (1 << (levelIdx));
-            int temp = PlayerPrefs.GetInt(GAME_AB_UP_LEVEL_STATE);
-            if (temp>= curcheckstate)
+            int storedState = PlayerPrefs.GetInt(GAME_AB_UP_LEVEL_STATE);
+            if (storedState>= curcheckstate)
             {              
                 // The bit is known to be set here, so subtracting it clears just that bit. For
                 // example, stored 7 minus level 1's value 2 gives 5.
-                curcheckstate = temp - curcheckstate;                                    
+                curcheckstate = storedState - curcheckstate;                                    
                 PlayerPrefs.SetInt(GAME_AB_UP_LEVEL_STATE, curcheckstate);
               
             }           
@@ -1551,13 +1551,13 @@ public class LocalDB
     }
 
 
-    public static bool IsAbfileNewVersionExit(int levelIdx, string obj_Version)
+    public static bool IsAbfileNewVersionExit(int levelIdx, string version)
     {
         string path = XGlobal.XReadOnly.SD_card_ABPath;
-        string tmp = XGameConfigs.instance.matchLevels[levelIdx].matches[0].scene;
+        string sceneName = XGameConfigs.instance.matchLevels[levelIdx].matches[0].scene;
         // The versioned bundle name joins the lowercased scene name, "race_scenes_" and the
         // version text. For example, scene "City" with version "3" looks for "cityrace_scenes_3".
-        string abpath = path + tmp + "/AssetBundles/Android/" + tmp.ToLower() + "race_scenes_" + obj_Version;
+        string abpath = path + sceneName + "/AssetBundles/Android/" + sceneName.ToLower() + "race_scenes_" + version;
        
         if (File.Exists(abpath))
         {
@@ -1598,10 +1598,9 @@ public class LocalDB
     {
         // A missing car bundle resets that car's download flag to false. This mirrors how
         // IsAbfileExit treats levels.
-        string ucarname = string.Empty;
         string path = XGlobal.XReadOnly.SD_card_ABPath;
-        ucarname = path + XGameConfigs.instance.cars[index].abpkgName;
-        if (File.Exists(ucarname))
+        string abpath = path + XGameConfigs.instance.cars[index].abpkgName;
+        if (File.Exists(abpath))
         {
             return true;
         }
@@ -1624,12 +1623,11 @@ public class LocalDB
 
     public static bool IsOpenednotherApp_abcar(int index)
     {
-        string ucarname = string.Empty;
         string path = XGlobal.XReadOnly.SD_card_ABPath;
        
-        ucarname = path + XGameConfigs.instance.cars[index].abpkgName;
+        string abpath = path + XGameConfigs.instance.cars[index].abpkgName;
 
-        if (File.Exists(ucarname))
+        if (File.Exists(abpath))
         {
             return true;
         }

@@ -206,13 +206,13 @@ public class TipManager : MonoBehaviour
     {
         // Read before hiding everything, so the caller learns whether Back was used to close a
         // pop-up.
-        bool reslut = getCarTip.gameObject.activeSelf || payPushTip.gameObject.activeSelf || ratePushTip.gameObject.activeSelf || suggestion.gameObject.activeSelf;
+        bool result = getCarTip.gameObject.activeSelf || payPushTip.gameObject.activeSelf || ratePushTip.gameObject.activeSelf || suggestion.gameObject.activeSelf;
         setGetCarTip(false, -1);
         setPayPushTip(false, null);
         setRatePushTip(false);
         submitSuggestion();
 
-        return reslut;
+        return result;
     }
 
     public void submitSuggestion()

@@ -47,10 +47,10 @@ public class UILevelItem : MonoBehaviour
 		else if (unDownload)
 		{
 			string source = RiseSdk.Instance.GetConfig(1);
-			string campign = RiseSdk.Instance.GetConfig(10);
+			string campaign = RiseSdk.Instance.GetConfig(10);
 			// The install link is the package plus the referral part, with source and campaign
 			// from config keys 1 and 10 added as the utm_source.
-			string url = XGameConfigs.instance.matchLevels[idx].subPackage + XGameConfigs.instance.matchLevels[idx].subRefer + "&referrer=utm_source%3DFrom_" + source + "_" + campign;
+			string url = XGameConfigs.instance.matchLevels[idx].subPackage + XGameConfigs.instance.matchLevels[idx].subRefer + "&referrer=utm_source%3DFrom_" + source + "_" + campaign;
 			RiseSdk.Instance.GetApp(url);
 		}
 		else
@@ -220,8 +220,8 @@ public class UILevelItem : MonoBehaviour
 	public void onClickUpDateVersion()
 	{
 		string source = RiseSdk.Instance.GetConfig(1);
-		string campign = RiseSdk.Instance.GetConfig(10);
-		string url = XGameConfigs.instance.matchLevels[idx].subPackage + XGameConfigs.instance.matchLevels[idx].subRefer + "&referrer=utm_source%3DFrom_" + source + "_" + campign;
+		string campaign = RiseSdk.Instance.GetConfig(10);
+		string url = XGameConfigs.instance.matchLevels[idx].subPackage + XGameConfigs.instance.matchLevels[idx].subRefer + "&referrer=utm_source%3DFrom_" + source + "_" + campaign;
 		RiseSdk.Instance.GetApp(url);
 	}
 

@@ -80,15 +80,15 @@ public class UILoading : MonoBehaviour
 		}
     }
 
-    private bool taped;
+    private bool tapped;
 
     public void OnTap()
     {
-        // taped blocks a second tap from starting the race twice, and the Garage check stops a tap
+        // tapped blocks a second tap from starting the race twice, and the Garage check stops a tap
         // from starting a race there.
-        if (!taped && loadingComplete && Application.loadedLevelName != XGlobal.XReadOnly.GARAGE_SCENE_NAME)
+        if (!tapped && loadingComplete && Application.loadedLevelName != XGlobal.XReadOnly.GARAGE_SCENE_NAME)
         {
-            taped = true;
+            tapped = true;
 
             FindObjectOfType<RaceScene>().StartRacing();
             gameObject.SetActive(false);
@@ -192,13 +192,13 @@ public class UILoading : MonoBehaviour
 		RiseSdk.Instance.CloseBanner();
 
 		loadingComplete = false;
-        taped = false;
+        tapped = false;
         tipsTxt.gameObject.SetActive(true);
         loadCircleTip.SetActive(true);
 
-        var m = XGameConfigs.instance.matchLevels[XGlobal.curBigLv];
+        var matchLevel = XGameConfigs.instance.matchLevels[XGlobal.curBigLv];
 
-		XGameConfigs.Racer[] all = XGlobal.instance.curCfgMatch.racers;
+		XGameConfigs.Racer[] racers = XGlobal.instance.curCfgMatch.racers;
 		tipsTxt.text = "Tips: " + XGlobal.instance.generateTips();
 
 		if (gotoGame)
@@ -206,15 +206,15 @@ public class UILoading : MonoBehaviour
 			transform.Find("Loading/Title").gameObject.SetActive(true);
 			transform.Find("Loading/Player").gameObject.SetActive(true);
 
-			levelTxt.text = m.name;
+			levelTxt.text = matchLevel.name;
 			sceneTxt.text = XGlobal.instance.curCfgMatch.showSceneName;
 
 			XGameConfigs.Car curCfg = null;
 
 			int countRacer = 0;
-            if (all != null)
+            if (racers != null)
             {
-				countRacer = all.Length;
+				countRacer = racers.Length;
 			}
 
 			Transform player = null;
@@ -225,15 +225,15 @@ public class UILoading : MonoBehaviour
 				player = playerList[i];
 				if (i < countRacer)
 				{
-					curCfg = XGameConfigs.instance.cars[all[i].carIndex];
+					curCfg = XGameConfigs.instance.cars[racers[i].carIndex];
 					player.gameObject.SetActive(true);
 					player.Find("Car").GetComponent<Text>().text = curCfg.name;
 
 					// Every load gives each opponent a new random name, and it is written back to
 					// the match config.
-					all[i].name = XGlobal.instance.generateRacerName();
+					racers[i].name = XGlobal.instance.generateRacerName();
 
-					player.Find("Name").GetComponent<Text>().text = all[i].name;
+					player.Find("Name").GetComponent<Text>().text = racers[i].name;
 				}
 				else
 				{

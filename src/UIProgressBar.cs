@@ -109,12 +109,12 @@ public class UIProgressBar : MonoBehaviour
 
         // Above 50% the bar is green, above 30% orange, otherwise red; only the non-tween path
         // recolours.
-        float speedPercent = progValue / maxValue_;
-        if (speedPercent > 0.5f)
+        float fillRatio = progValue / maxValue_;
+        if (fillRatio > 0.5f)
         {
             imgFill.color = Color.green;
         }
-        else if (speedPercent > 0.3f)
+        else if (fillRatio > 0.3f)
         {
             imgFill.color = new Color(1, 0.5f, 0);
         }
